@@ -1,0 +1,165 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Male wardrobe; mirrors the female screen but uses the Male data and "male" icon paths.
+/// </summary>
+public class CustomizeMaleController : MonoBehaviour {
+
+	CustomCatInfo[] maleCats;
+
+	public Male prevMale;
+	
+	CustomItemInfo purchasingInfo;
+	public Text freeButtonTxt;
+	// Use this for initialization
+	void Start () {
+		AppNavigation.LocalizeTexts (gameObject);
+		freeButtonTxt.text = AppController.FreeCashBuxAmt + " " + freeButtonTxt.text;
+	
+		CustomizationController customBase = GetComponent<CustomizationController> ();
+		customBase.OnCategorySelect = CatSelectListener;
+		customBase.OnItemSelect = ItemSelectListener;
+
+		// Set early because AddCategory selects the first category and calls back into cc.
+		customBase.categoryBar.cc = customBase;
+
+
+		maleCats = Male.MaleCats ();
+		Log.Out ("maleCats: " + maleCats.Length);
+		for (int i = 0; i < maleCats.Length; i++)
+		{
+			CustomCatInfo fCatInfo = maleCats[i];
+			string iconPath = "none";
+			// An item id of "none" keeps the placeholder icon.
+			string equippedItem = Male.equipped[fCatInfo.catID] as string;
+			
+			if (equippedItem != "none") 
+			{
+				iconPath = "male/icons/" + fCatInfo.catID + "-" + equippedItem;
+			}
+
+			customBase.categoryBar.AddCategory(fCatInfo, iconPath);
+		}
+
+		customBase.categoryBar.resizeRect ();
+
+		AppController.appInstance.SetCustomCharBadgeCount (0);
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	public void FreeButton()
+	{
+		AppController.appInstance.FreeCashTapped("CustomizeMale");
+	}
+
+	public void CatSelectListener(CustomCatInfo catInfo)
+	{
+		Log.Out ("CatSelectLisener: "+catInfo.catID);
+		CustomizationController customBase = GetComponent<CustomizationController> ();
+		NBSoundManager.PlaySound ("whoosh");
+		
+		customBase.itemBar.Clear ();
+		
+		for (int i = 0; i < catInfo.items.Length; i++)
+		{
+			CustomItemInfo itemInfo = catInfo.items[i];
+			// Free items count as owned without being recorded.
+			bool owned = itemInfo.bcost == 0 || Male.ItemOwned(catInfo.catID, itemInfo.itemID);
+			bool equipped = false;
+			if (owned)
+			{
+				equipped = Male.ItemEquipped(catInfo.catID, itemInfo.itemID);
+			}
+			customBase.itemBar.AddItem(itemInfo, catInfo.catID, owned, equipped);
+		}
+
+		customBase.itemBar.resizeRect ();
+
+	}
+	
+	public void ItemSelectListener(CustomItemInfo itemInfo)
+	{
+		// Items above the player's rank ignore the tap without any feedback.
+		if (itemInfo.rank > AppController.appInstance.playerData.playerRank)
+		{
+			return;
+		}
+
+		CustomizationController customBase = GetComponent<CustomizationController> ();
+		
+		string catKey = customBase.categoryBar.SelectedCatId ();
+		
+		Log.Out ("ItemSelectListener: " + itemInfo.itemID + ", cat: " + catKey);
+		
+		if (itemInfo.bcost == 0 || Male.ItemOwned(catKey, itemInfo.itemID)) {
+			NBSoundManager.PlaySound("whoosh");
+			Male.EquipItem(catKey, itemInfo.itemID);
+			customBase.itemBar.SetEquipped (itemInfo.itemID);
+			
+			customBase.categoryBar.SetEquipped ("male", itemInfo.itemID);
+			prevMale.UpdateLook ();
+			
+			Male.SaveEquipped();
+		} else {
+			// Kept for handleItemPurchase, which runs after the dialog closes.
+			purchasingInfo = itemInfo;
+			string itemName = Language.Get(itemInfo.nametag);
+			string itemCost = itemInfo.bcost.ToString ("N0");
+			string previewPath = "male/icons/"+catKey+"-"+itemInfo.itemID;
+			NavController.ShowDialog (Language.Get ("LBL_BUY")+" "+itemName+" "+customBase.categoryBar.SelectedCatName()+" "+Language.Get ("LBL_FOR")+" "+itemCost+"?", 
+			                          string.Empty, Language.Get("BTNLBL_CANCEL"), Language.Get("LBL_BUY"), handleItemPurchase, previewPath);
+		}
+	}
+
+	public void handleItemPurchase(int btnIndex)
+	{
+		// Button index 0 is the cancel button.
+		if (btnIndex == 0) { return; }
+
+		// Prices are in whole units while the balance is in cents: a cost of 25 needs 2500 cents.
+		if (purchasingInfo.bcost * 100 > AppController.appInstance.playerData.playerCents)
+		{
+			NavController.ShowDialog(string.Empty, 
+			                         Language.Get ("TXT_NOTENOUGHMONEY"), 
+			                         string.Empty,
+			                         Language.Get ("BTNLBL_CONTINUE"), null);
+			return;
+		}
+		
+		
+		// Money is taken before ownership is recorded; both lists are saved after.
+		AppController.appInstance.playerData.playerCents -= purchasingInfo.bcost * 100;
+		
+		CustomizationController customBase = GetComponent<CustomizationController> ();
+		string catKey = customBase.categoryBar.SelectedCatId ();
+		
+		Log.Out ("Item Purchased!: " + purchasingInfo.itemID + ", cat: " + catKey);
+		NBSoundManager.PlaySound ("register");
+		
+		// add the item to the owned cats.
+		Male.AddItemOwned(catKey, purchasingInfo.itemID);
+		Male.EquipItem (catKey, purchasingInfo.itemID);
+		customBase.itemBar.SetEquipped (purchasingInfo.itemID);
+		
+		customBase.categoryBar.SetEquipped ("male", purchasingInfo.itemID);
+		prevMale.UpdateLook ();
+		
+		Male.SaveEquipped ();
+		Male.SaveOwned ();
+
+		FlurryPlugin.instance.LogEvent ("ITEM_BUY", "item", (catKey + "_" + purchasingInfo.itemID));
+	}
+
+	public void SwitchToFemale()
+	{
+		// female 1 makes CustomizeScreen open the female screen next time.
+		AppController.appInstance.playerData.female = 1;
+		AppController.appInstance.SaveGame ();
+		NavController.loadScene ("CustomizeFemale");
+	}
+}

@@ -1,0 +1,19 @@
+using System;
+using SampleClassLibrary;
+
+public class SBPostMeta
+{
+	public SBPostMeta ()
+	{
+		
+	}
+
+	/// <summary>
+	/// This always returns an empty string.
+	/// </summary>
+	public static String metaPost()
+	{
+		String postSBinfo = String.Empty;
+        return postSBinfo;
+	}
+}
