@@ -11,6 +11,7 @@ public class Log
 {
 	public static void Out (object msg)
 	{
+		Debug.Log (msg);
 	}
 }
 

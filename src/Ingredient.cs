@@ -10,7 +10,7 @@ public class Ingredient {
 	/// Buns cost 0.
 	/// </summary>
 	private static Dictionary<IngType, int> ingPrices = new Dictionary<IngType, int> {
-		{ IngType.BotBun, 0},
+		{ IngType.BottomBun, 0},
 		{ IngType.Beef, 75},
 		{ IngType.Cheese, 60},
 		{ IngType.Iceberg, 50},
@@ -35,7 +35,7 @@ public class Ingredient {
 		{ IngType.Teriyaki, 10}
 	};
 	private static Dictionary<IngType, string> ingNames = new Dictionary<IngType, string> {
-		{ IngType.BotBun, "ING_BUN"},
+		{ IngType.BottomBun, "ING_BUN"},
 		{ IngType.Beef, "ING_BEEF"},
 		{ IngType.Cheese, "ING_CHEESE"},
 		{ IngType.Iceberg, "ING_ICEBERG"},

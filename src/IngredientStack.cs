@@ -88,7 +88,7 @@ public class IngredientStack : MonoBehaviour {
 		saveStr =  OrderTable.IndexOfOrder(bOrder) +":"+oSize+":";
 
 		// reset and make the bottom bun, which is always there
-		Ingredient bBun = new Ingredient(IngType.BotBun);
+		Ingredient bBun = new Ingredient(IngType.BottomBun);
 		bBun.go.transform.position = gameObject.transform.position;
 		ingredients.Add(bBun);
 		// The count starts at 1 for the bottom bun, so the first added piece makes it 2.

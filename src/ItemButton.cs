@@ -1,5 +1,4 @@
 using System;
-using FenriVo.Levels;
 using UnityEngine;
 using UnityEngine.UI;
 

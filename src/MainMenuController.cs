@@ -1,4 +1,3 @@
-using FenriVo.Levels;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System;
-using SampleClassLibrary;
 
 public class SBPostMeta
 {
