@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class NBUtils
+{
+	public static void Log(object msg)
+	{
+		Debug.Log(msg);
+	}
+}
