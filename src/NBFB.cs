@@ -7,7 +7,7 @@ using UnityEngine;
 public class NBFB : MonoBehaviour
 {
     // Variables
-    private bool _NBSyncEnabled = false;
+    private bool _NBSyncEnabled = true;
     
     public static NBFB instance;
 

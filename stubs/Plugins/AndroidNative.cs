@@ -65,8 +65,8 @@ public class GPScore
 	public long LongScore;
 }
 
-public enum GPBoardTimeSpan { TODAY, WEEK, ALL_TIME }
-public enum GPCollectionType { GLOBAL, FRIENDS }
+public enum GPBoardTimeSpan { ALL_TIME }
+public enum GPCollectionType { FRIENDS }
 
 public class GPLeaderBoard
 {

@@ -17,8 +17,8 @@ public class ISN_Result
 	public ISN_Error Error;
 }
 
-public enum GK_TimeSpan { TODAY, WEEK, ALL_TIME }
-public enum GK_CollectionType { GLOBAL, FRIENDS }
+public enum GK_TimeSpan { ALL_TIME }
+public enum GK_CollectionType { FRIENDS }
 
 public class GK_Player
 {

@@ -1,4 +1,4 @@
-// Stand-in settings shared by the platform service stand-ins (Google Play, Game Center, billing, video, sign-in).
+// Settings and shared helpers of the platform service stand-ins (Google Play, Game Center, billing, video, sign-in).
 using System;
 using System.Collections;
 using System.Collections.Generic;
