@@ -172,6 +172,7 @@ static class Program
 			Console.WriteLine("error: no component type " + typeName);
 			return false;
 		}
+		Run(EngineHost.RunStarts);
 		var found = Look.Walk().SelectMany(p => p.go.GetComponents<Component>())
 			.Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)).ToList();
 		if (objName != null) {

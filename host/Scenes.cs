@@ -20,6 +20,7 @@ static class Scenes
 		order[typeof(Male)] = -20;
 		order[typeof(Truck)] = -20;
 		order[typeof(CustomizationController)] = -10;
+		order[typeof(PersistentBehavior)] = -30;
 		EngineHost.RegisterPrefab("Prefabs/Dialog", Dialog);
 		EngineHost.RegisterPrefab("Prefabs/Loading", Loading);
 		EngineHost.RegisterPrefab("Prefabs/CatButton", CatButtonPrefab);
@@ -357,12 +358,16 @@ static class Scenes
 		c.gameObject.AddComponent<HardwareBackButtonListener>();
 		Txt(c, "Title", "LBL_OPTIONS");
 		op.musicImg = Btn(c, "MusicButton", "LBL_MUSIC").image;
+		op.musicImg.sprite = Resources.Load<Sprite>("Sprites/button_music_on");
 		op.sfxImg = Btn(c, "SfxButton", "LBL_SFX").image;
+		op.sfxImg.sprite = Resources.Load<Sprite>("Sprites/button_sound_on");
 		Txt(c, "ControlsTitle", "LBL_CONTROLS");
 		op.controlsLbl = Txt(Btn(c, "ControlsButton").transform, "Label");
 		Txt(c, "SensitivityTitle", "LBL_SENSITIVITY");
 		var sl = Ui(c, "Sensitivity", 0.1f, 0.55f, 0.9f, 0.6f);
 		op.slider = sl.gameObject.AddComponent<Slider>();
+		op.slider.minValue = 0.5f;
+		op.slider.maxValue = 2.5f;
 		op.sensHandleRT = Ui(sl, "Handle", 0, 0, 0, 1);
 		Txt(c, "LanguageTitle", "LBL_LANGUAGE");
 		Btn(c, "PrevLangButton");
@@ -445,7 +450,7 @@ static class Scenes
 		Btn(c, "Scene2Button");
 		Btn(c, "ClickButton").gameObject.AddComponent<ButtonClicker>();
 		Txt(c, "Upper", "upper-cased at start").gameObject.AddComponent<ToUppercase>();
-		Img(c, "Streaming", Spr("none", 64, 64)).gameObject.AddComponent<UseStreamingAsset>();
+		Img(c, "Streaming", Spr("logo", 64, 64)).gameObject.AddComponent<UseStreamingAsset>();
 		var tm = new GameObject("TextMesh");
 		tm.SetActive(false);
 		tm.AddComponent<LocalizedTextMesh>().keyValue = "GAME_TITLE";
@@ -490,6 +495,7 @@ static class Scenes
 	static GameObject CatButtonPrefab()
 	{
 		var b = Btn(null, "CatButton");
+		b.image.sprite = Resources.Load<Sprite>("Sprites/category_unselected");
 		var cb = b.gameObject.AddComponent<CatButton>();
 		cb.icon = Img(b.transform, "Icon");
 		cb.nameLbl = Txt(b.transform, "Name");
@@ -499,6 +505,7 @@ static class Scenes
 	static GameObject ItemButtonPrefab()
 	{
 		var b = Btn(null, "ItemButton");
+		b.image.sprite = Resources.Load<Sprite>("Sprites/item_buy");
 		var ib = b.gameObject.AddComponent<ItemButton>();
 		ib.icon = Img(b.transform, "Icon");
 		ib.nameLbl = Txt(b.transform, "Name");

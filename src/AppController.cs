@@ -640,6 +640,7 @@ public class AppController
 						highScore = 1000000;
 					}
 					appInstance.playerData.playerCents += highScore*10;
+					appInstance.SaveGame();
 					NavController.ShowDialog(string.Empty, Language.Get("TXT_OLDMONEY"), string.Empty, Language.Get("BTNLBL_NEXT"), null, null);
 				}
 			}

@@ -68,9 +68,10 @@ namespace UnityEngine
 			Build(() => { SceneBuilder?.Invoke(name); return null; });
 		}
 
-		/// <summary>One frame of 1/60 s.</summary>
+		/// <summary>One frame of 1/60 s; while a web request is in flight, frames keep real time, as on a device.</summary>
 		public static void Frame()
 		{
+			if (coroutines.Exists(c => !c.done && c.wait is WWW w && !w.isDone)) System.Threading.Thread.Sleep(16);
 			Time.frameCount++;
 			now += 1.0 / 60;
 			Time.time = (float)now;
@@ -237,7 +238,8 @@ namespace UnityEngine
 			return behaviours.OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out int o) ? o : 0).ThenBy(b => b.seq).ToList();
 		}
 
-		static void RunStarts()
+		/// <summary>Pending Start() calls; the host runs them before a tap, as input is handled in a frame after them.</summary>
+		public static void RunStarts()
 		{
 			while (true)
 			{
