@@ -13,16 +13,6 @@ public class CustomizeTests
 
 	static string Tap(string item) => "tap ItemButton.ItemButtonTapped @" + item;
 
-	// A device with saved prefs set up by the test (player data, badge counts).
-	static string Device(Action prefs)
-	{
-		EngineHost.Reset();
-		EngineHost.DataPath = HostRun.NewDir();
-		prefs();
-		PlayerPrefs.Save();
-		return EngineHost.DataPath;
-	}
-
 	[Fact]
 	public void TruckWardrobeEquipsFreeIgnoresLockedBuysAffordableAndRefusesTooDear()
 	{
@@ -81,10 +71,9 @@ public class CustomizeTests
 	[Fact]
 	public void HubShowsBadgesStartsAdsSharesAndTheWardrobeClearsItsBadgeAndGivesFreeCash()
 	{
-		string dir = Device(() => {
-			PlayerPrefs.SetInt("customTruckBadgeCount", 4);
-			PlayerPrefs.SetInt("customCharBadgeCount", 6);
-		});
+		string dir = HostRun.Prefs();
+		PlayerPrefs.SetInt("customTruckBadgeCount", 4);
+		PlayerPrefs.SetInt("customCharBadgeCount", 6);
 		string[] looks = Looks(HostRun.Run("wait 2; look; tap CustomizeScreen.ShareTapped; wait 1; look; tap AppNavigation.PushScene CustomizeTruck; wait 2; "
 			+ "tap CustomizeTruckController.FreeButton; wait 5; tap AppNavigation.PushScene Customize; wait 2; look; tap AppNavigation.PushScene MainMenu; wait 3; look",
 			"--data", dir, "--scene", "Customize"));
@@ -107,7 +96,7 @@ public class CustomizeTests
 	{
 		// Device A has played longer and wears red paint; device B, same account, picks it up on resume.
 		string services = HostRun.NewDir();
-		string a = Device(() => PlayerPrefs.SetString("PLAYERDATA", "{\"playSeconds\":100}"));
+		string a = HostRun.Prefs("PLAYERDATA", "{\"playSeconds\":100}");
 		HostRun.Run(Truck + "; " + Tap("red") + "; " + Buy, "--data", a, "--services", services);
 		string[] looks = Looks(HostRun.Run("wait 3; look; pause; resume; wait 2; look", "--data", HostRun.NewDir(), "--services", services));
 		Assert.Contains("TruckPanel/Truck/paint  image tr-paint-navy.png.bytes", looks[1]);

@@ -13,19 +13,7 @@ using Xunit;
 public class NavigationTests
 {
 	// A data folder whose PlayerPrefs hold this player data.
-	static string Saved(PlayerData pd)
-	{
-		string dir = HostRun.NewDir();
-		var prefs = new { Int = new { }, Float = new { }, String = new Dictionary<string, string> { ["PLAYERDATA"] = JsonConvert.SerializeObject(pd) } };
-		File.WriteAllText(Path.Combine(dir, "playerprefs.json"), JsonConvert.SerializeObject(prefs));
-		return dir;
-	}
-
-	// The output of each `look`, in order.
-	static string[] Looks(string output)
-	{
-		return output.Split("> look").Skip(1).Select(l => l.Split("\n> ")[0]).ToArray();
-	}
+	static string Saved(PlayerData pd) { return HostRun.Prefs("PLAYERDATA", JsonConvert.SerializeObject(pd)); }
 
 	static string ScreenOf(string look) { return Regex.Match(look, @"screen (\w+)").Groups[1].Value; }
 
@@ -47,7 +35,7 @@ public class NavigationTests
 			+ "tap AppNavigation.PushScene Customize; wait 1; tap CustomizeScreen.CustomizePlayer; wait 1; tap CustomizeFemaleController.SwitchToMale; wait 1; look; "
 			+ "back; wait 1; look; tap AppNavigation.PopScene; wait 1; look; "
 			+ "tap AppNavigation.PushScene Play; wait 1; look; tap PlayController.BackButton; wait 1; look; back; look", "--data", HostRun.NewDir());
-		string[] looks = Looks(output);
+		string[] looks = HostRun.Looks(output);
 		Assert.Equal(new[] { "MainMenu", "Options", "MainMenu", "CustomizeMale", "Customize", "MainMenu", "Play", "MainMenu" }, looks.Take(8).Select(ScreenOf));
 		Assert.Contains("Loading(Clone)/Cover", looks[0]);	// the fade covers the menu until Options is loaded
 		Assert.DoesNotContain(looks, l => l != looks[0] && l.Contains("Loading(Clone)"));
@@ -66,7 +54,7 @@ public class NavigationTests
 			await http.GetStringAsync(url + "send?id=" + id + "&item=z:5&from=1");
 			await http.GetStringAsync(url + "send?id=" + id + "&item=c:20&from=1");
 			string dir = Saved(new PlayerData { playerID = id, playerRegistered = true });
-			string[] looks = Looks(HostRun.Run("wait 3; look; tap DialogController.RightButtonTapped; wait 1; look; tap DialogController.LeftButtonTapped; wait 1; look",
+			string[] looks = HostRun.Looks(HostRun.Run("wait 3; look; tap DialogController.RightButtonTapped; wait 1; look; tap DialogController.LeftButtonTapped; wait 1; look",
 				"--data", dir, "--sync", url));
 			Assert.Single(Regex.Matches(looks[0], "DIALOG"));
 			Assert.Contains("DIALOG title \"\" body \"VelreBex sent you 5 Zaps\" buttons: left \"OK\", right \"OK\"", looks[0]);
@@ -84,7 +72,7 @@ public class NavigationTests
 	[Fact]
 	public void PauseDialogReportsTheTappedButton()
 	{
-		string[] looks = Looks(HostRun.Run("wait 3; tap AppNavigation.PushScene Play; wait 1; tap PlayController.ToPlayState; wait 1; back; look; "
+		string[] looks = HostRun.Looks(HostRun.Run("wait 3; tap AppNavigation.PushScene Play; wait 1; tap PlayController.ToPlayState; wait 1; back; look; "
 			+ "tap DialogController.RightButtonTapped; wait 1; look; back; look; tap DialogController.LeftButtonTapped; wait 2; look", "--data", HostRun.NewDir()));
 		Assert.Contains("DIALOG title \"\" body \"Paused\" buttons: left \"Quit\", right \"Play\"", looks[0]);
 		Assert.Equal("Play", ScreenOf(looks[1]));	// 1: play on
@@ -97,7 +85,7 @@ public class NavigationTests
 	[Fact]
 	public void VideoRequestIsCoveredUntilItsResult()
 	{
-		string[] looks = Looks(HostRun.Run("wait 3; tap AppNavigation.PushScene Customize; wait 1; tap CustomizeScreen.CustomizePlayer; wait 1; "
+		string[] looks = HostRun.Looks(HostRun.Run("wait 3; tap AppNavigation.PushScene Customize; wait 1; tap CustomizeScreen.CustomizePlayer; wait 1; "
 			+ "tap CustomizeFemaleController.HandleFreeButton; look; wait 3; look; back; wait 1; back; wait 1; look", "--data", HostRun.NewDir()));
 		Assert.Contains("Loading(Clone)/Cover", looks[0]);
 		Assert.DoesNotContain("Loading(Clone)", looks[1]);

@@ -13,16 +13,6 @@ public class OptionsTests
 	// The text of each `look` in a run, in order (index 0 is what came before the first).
 	static string[] Looks(string output) => output.Split("> look");
 
-	// A device whose saved player data holds the given fields (the rest are the defaults).
-	static string Device(string playerJson)
-	{
-		EngineHost.Reset();
-		EngineHost.DataPath = HostRun.NewDir();
-		PlayerPrefs.SetString("PLAYERDATA", playerJson);
-		PlayerPrefs.Save();
-		return EngineHost.DataPath;
-	}
-
 	[Fact]
 	public void OptionsShowsLevelXpBuildAndTheFcodeOnceRegistered()
 	{
@@ -129,22 +119,14 @@ public class OptionsTests
 		Assert.Contains("Canvas/BottomBar/Bux  \"500.00\"", looks[4]);
 	}
 
-	[Theory]
-	[InlineData(1, 0L)]
-	[InlineData(2, 1000L)]
-	[InlineData(3, 6000L)]
-	[InlineData(4, 23000L)]
-	[InlineData(5, 68000L)]
-	public void CentsForLevelGrowsAsTheQuarticRule(int lvl, long cents)
-	{
-		Assert.Equal(cents, AppController.CentsForLvl(lvl));
-	}
+	[Fact]
+	public void CentsForLevelGrowsAsTheQuarticRule() => Assert.Equal(new long[] { 0, 1000, 6000, 23000, 68000 }, Enumerable.Range(1, 5).Select(AppController.CentsForLvl));
 
 	[Fact]
 	public void XpCountsFromTheCurrentLevelInWholeMoneyOverTheNextLevelsNeed()
 	{
 		// Level 3 starts at 6,000 cents; 18,345 earned is 12,345 (123) into it; level 4 needs 23,000 (230).
-		string dir = Device("{\"playerRank\":3,\"totalCentsEarned\":18345}");
+		string dir = HostRun.Prefs("PLAYERDATA", "{\"playerRank\":3,\"totalCentsEarned\":18345}");
 		string look = HostRun.LastLook(HostRun.Run(Open + "; look", "--data", dir));
 		Assert.Contains("Canvas/Level  \"LEVEL 3\"", look);
 		Assert.Contains("Canvas/XP/Value  \"123/230\"", look);

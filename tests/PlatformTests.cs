@@ -13,23 +13,6 @@ public class PlatformTests
 {
 	const string Board = "CggI3OHMolEQAhAR";
 
-	// A data folder whose PlayerPrefs hold these strings (key, value, ...).
-	static string Prefs(params string[] kv)
-	{
-		string dir = HostRun.NewDir();
-		var s = new JObject();
-		for (int i = 0; i < kv.Length; i += 2) s[kv[i]] = kv[i + 1];
-		File.WriteAllText(Path.Combine(dir, "playerprefs.json"), new JObject { ["String"] = s }.ToString());
-		return dir;
-	}
-
-	static PlayerData Saved(string dir)
-	{
-		return JsonConvert.DeserializeObject<PlayerData>((string)JObject.Parse(File.ReadAllText(Path.Combine(dir, "playerprefs.json")))["String"]["PLAYERDATA"]);
-	}
-
-	static string[] Looks(string output) { return output.Split("> look").Skip(1).Select(l => l.Split("\n> ")[0]).ToArray(); }
-
 	static string Run(string cmds, string dir, params string[] args) { return HostRun.Run(cmds, new[] { "--data", dir }.Concat(args).ToArray()); }
 
 	// Play: the saved progress (beef, top bun) fails the order.
@@ -41,14 +24,14 @@ public class PlatformTests
 		string services = HostRun.NewDir();
 		// Saved progress: a free-play order, beef, cheese, top bun.
 		string a = Run("wait 4; tap AppNavigation.PushScene Play; wait 2; tap PlayController.ToPlayState; wait 6; look",
-			Prefs("orderProgress", "-1:5:3,4,2"), "--services", services, "--player", "Alice");
+			HostRun.Prefs("orderProgress", "-1:5:3,4,2"), "--services", services, "--player", "Alice");
 		Assert.Contains("ORDER COMPLETE", HostRun.LastLook(a));
 		string height = Regex.Match(a, @"\[google play\] score " + Board + @" (\d+)").Groups[1].Value;
 		Assert.NotEqual("", height);
 		Assert.Contains("[google play] score CggI3OHMolEQAhAO 1", a);	// burgers served
 		Assert.Contains("[google play] achievement CggI3OHMolEQAhAD", a);	// speed stacker
 		string b = Run("wait 4; tap AppNavigation.PushScene Play; wait 2; look; back; wait 4",
-			Prefs("PLAYERDATA", "{\"burgerSize\":5}"), "--services", services, "--player", "Bob");
+			HostRun.Prefs("PLAYERDATA", "{\"burgerSize\":5}"), "--services", services, "--player", "Bob");
 		Assert.Contains("Score: Alice, " + height, b.Split("> tap")[0]);	// loaded when the menu intro ended
 		Assert.Contains("Canvas/Scores/SkyScore(Clone)/Name  \"Alice\"", HostRun.LastLook(b));
 		Assert.Equal(2, Regex.Matches(b, "Character Animation Completed!").Count);
@@ -62,15 +45,15 @@ public class PlatformTests
 	{
 		string services = HostRun.NewDir();
 		string d1 = Run("wait 4; tap AppNavigation.PushScene Options; wait 2; tap OptionsController.ControlsPressed; wait 1; tap OptionsController.GameCenterPressed",
-			Prefs("PLAYERDATA", "{\"playSeconds\":600,\"playerCents\":77700}"), "--services", services, "--player", "Alice");
+			HostRun.Prefs("PLAYERDATA", "{\"playSeconds\":600,\"playerCents\":77700}"), "--services", services, "--player", "Alice");
 		Assert.Contains("[google play] save snapshot SkyBurger (cover 640x1136, played 600)", d1);
 		Assert.Contains("[google play] leaderboards UI", d1);
 		string d2 = Run("wait 4; look; resume; wait 2; look", HostRun.NewDir(), "--services", services, "--player", "Alice");
-		string[] looks = Looks(d2);
+		string[] looks = HostRun.Looks(d2);
 		Assert.Contains("Bux  \"500.00\"", looks[0]);
 		Assert.Contains("Bux  \"777.00\"", looks[1]);
 		Assert.Contains("Truck UpdateLook...", d2.Split("> resume")[1]);	// OnCloudDataChange refreshed the menu
-		string d3 = Run("wait 4; resume; wait 2; look", Prefs("PLAYERDATA", "{\"playSeconds\":900}"), "--services", services, "--player", "Alice");
+		string d3 = Run("wait 4; resume; wait 2; look", HostRun.Prefs("PLAYERDATA", "{\"playSeconds\":900}"), "--services", services, "--player", "Alice");
 		Assert.Contains("Snapshot loaded", d3);
 		Assert.Contains("Bux  \"500.00\"", HostRun.LastLook(d3));
 		Assert.DoesNotContain("UpdateLook", d3.Split("> resume")[1]);
@@ -79,7 +62,7 @@ public class PlatformTests
 	[Fact]
 	public void BuyZapsShowsThePricesAndAPurchaseCreditsNothing()
 	{
-		string dir = Prefs("PLAYERDATA", "{\"playerZaps\":0}", "orderProgress", "0:1:3,2");
+		string dir = HostRun.Prefs("PLAYERDATA", "{\"playerZaps\":0}", "orderProgress", "0:1:3,2");
 		string output = Run(FailOrder + "tap PlayController.BunZapperTapped; wait 1; look; tap BuyZapsView.Zaps1Tapped; wait 1", dir);
 		string look = HostRun.LastLook(output);
 		foreach (string s in new[] { "Zaps0/Name  \"10\"", "Zaps0/Price  \"$0.99\"", "Zaps1/Name  \"50\"", "Zaps1/Price  \"$3.99\"", "Zaps2/Name  \"200\"", "Zaps2/Price  \"$9.99\"" })
@@ -87,23 +70,23 @@ public class PlatformTests
 		Assert.Contains("[flurry] BUYZAP_TAP prod=zaps1", output);
 		Assert.Contains("Purchased Response: 1", output);
 		Assert.DoesNotContain("consume", output);
-		Assert.Equal(0, Saved(dir).playerZaps);
+		Assert.Equal(0, HostRun.Saved(dir).playerZaps);
 	}
 
 	[Fact]
 	public void FreeZapAndVideoRestartPlayTheVideoThenReward()
 	{
-		string dir = Prefs("PLAYERDATA", "{\"playerZaps\":0}", "orderProgress", "0:1:3,2");
+		string dir = HostRun.Prefs("PLAYERDATA", "{\"playerZaps\":0}", "orderProgress", "0:1:3,2");
 		string output = Run(FailOrder + "tap PlayController.BunZapperTapped; wait 1; tap BuyZapsView.FreeZapTapped; look; wait 3; "
 			+ "tap PlayController.BackButton; tap PlayController.VideoRestartTapped; look; wait 3; look", dir);
-		string[] looks = Looks(output);
+		string[] looks = HostRun.Looks(output);
 		Assert.Contains("Loading(Clone)/Cover", looks[0]);
 		Assert.Contains("Loading(Clone)/Cover", looks[1]);
 		Assert.DoesNotContain("Loading(Clone)", looks[2]);
 		Assert.DoesNotContain("OrderFail/", looks[2]);	// zapped: the order goes on
 		Assert.Contains("Canvas/TopHud", looks[2]);
 		Assert.Equal(2, Regex.Matches(output, "Video Offer completed!").Count);
-		Assert.Equal(1, Saved(dir).playerZaps);	// the free zap; the video restart spends none
+		Assert.Equal(1, HostRun.Saved(dir).playerZaps);	// the free zap; the video restart spends none
 	}
 
 	[Fact]
@@ -114,7 +97,7 @@ public class PlatformTests
 			+ "tap CustomizeFemaleController.HandleFreeButton; look; wait 3", dir);
 		Assert.Contains("Loading(Clone)/Cover", HostRun.LastLook(output));
 		Assert.Contains("[flurry] FREE_CASH location=CustomizeFemale", output);
-		Assert.Equal(55000, Saved(dir).playerCents);
+		Assert.Equal(55000, HostRun.Saved(dir).playerCents);
 	}
 
 	[Fact]
@@ -122,7 +105,7 @@ public class PlatformTests
 	{
 		string output = Run("wait 4; look; tap MainMenuController.AuthenticateFB; wait 1; look; tap AppNavigation.PushScene Options; wait 2; look; "
 			+ "tap OptionsController.AuthenticateFB; wait 1; look; back; wait 2; look", HostRun.NewDir());
-		string[] looks = Looks(output), label = looks.Select(l => Regex.Match(l, "FacebookButton/Label  \"(\\w+)").Groups[1].Value).ToArray();
+		string[] looks = HostRun.Looks(output), label = looks.Select(l => Regex.Match(l, "FacebookButton/Label  \"(\\w+)").Groups[1].Value).ToArray();
 		Assert.Equal(new[] { "Connect", "", "Disconnect", "Connect", "Connect" }, label);
 		Assert.DoesNotContain("FacebookButton", looks[1]);
 		Assert.Contains("screen MainMenu", looks[4]);
@@ -131,7 +114,7 @@ public class PlatformTests
 	[Fact]
 	public void LegacyScoresGrantTheirCashOnce()
 	{
-		string dir = Prefs("playerInfos", "Ann::x::120.4||Bo::y::3456.6||");
+		string dir = HostRun.Prefs("playerInfos", "Ann::x::120.4||Bo::y::3456.6||");
 		string first = HostRun.LastLook(Run("wait 4; look", dir));
 		Assert.Contains("DIALOG title \"\" body \"Welcome back!", first);
 		Assert.Contains("Bux  \"845.70\"", first);
@@ -143,17 +126,6 @@ public class PlatformTests
 	// ---- in-process rules
 
 	const string T = "SkyBurger";
-
-	static AppController App()
-	{
-		EngineHost.Reset();
-		EngineHost.DataPath = HostRun.NewDir();
-		Scenes.Register();
-		PlatformStandIns.Folder = Path.Combine(EngineHost.DataPath, "services");
-		AppController app = AppController.appInstance;
-		app.playerData = new PlayerData();
-		return app;
-	}
 
 	static GP_Snapshot Snap(string title, string data, long modified)
 	{
@@ -172,7 +144,7 @@ public class PlatformTests
 	[Fact]
 	public void GameCenterSignInLoadsTheFriendsHeights()
 	{
-		AppController app = App();
+		AppController app = HostRun.App();
 		Directory.CreateDirectory(PlatformStandIns.Folder);
 		File.WriteAllText(Path.Combine(PlatformStandIns.Folder, "leaderboards.json"), "{\"" + Board + "\":{\"Alice\":28}}");
 		app.skyBoard = null;
@@ -184,7 +156,7 @@ public class PlatformTests
 	[Fact]
 	public void CloudCopyIsTakenOnlyWithMorePlayTimeAndItsOwnTitle()
 	{
-		AppController app = App();
+		AppController app = HostRun.App();
 		PersistentBehavior pb = new GameObject("pb").AddComponent<PersistentBehavior>();
 		int changes = 0;
 		AppController.CloudDataChangedHandler h = () => changes++;
@@ -209,7 +181,7 @@ public class PlatformTests
 	[InlineData(5, 5, "server")]
 	public void ConflictKeepsTheNewerCopy(long server, long mine, string kept)
 	{
-		App();
+		HostRun.App();
 		new GameObject("pb").AddComponent<PersistentBehavior>().SendMessage("ActionConflict",
 			new GP_SnapshotConflict { Snapshot = Snap(T, "server", server), ConflictingSnapshot = Snap(T, "mine", mine) });
 		string file = File.ReadAllText(Path.Combine(PlatformStandIns.Folder, "snapshots", PlatformStandIns.PlayerName, T + ".json"));
@@ -219,7 +191,7 @@ public class PlatformTests
 	[Fact]
 	public void OnlyACompletedPurchaseIsConsumedAndCreditsItsZaps()
 	{
-		AppController app = App();
+		AppController app = HostRun.App();
 		AndroidInAppPurchaseManager store = AndroidInAppPurchaseManager.Instance;
 		store.Purchase("com.cymetor.skyburger.zaps2");
 		store.consume("com.cymetor.skyburger.zaps2");
@@ -240,7 +212,7 @@ public class PlatformTests
 	[InlineData("", 0)]
 	public void LegacyGrantGivesTheBestScoreTimesTenCappedOnce(string infos, long cents)
 	{
-		AppController app = App();
+		AppController app = HostRun.App();
 		PlayerPrefs.SetString("playerInfos", infos);
 		app.grantOldCashIfNeeded();
 		app.grantOldCashIfNeeded();
@@ -255,7 +227,7 @@ public class PlatformTests
 	[Fact]
 	public void LoginResultReportsSuccessOnlyForARawResultWithoutErrorOrCancel()
 	{
-		App();
+		HostRun.App();
 		FBProbe fb = new GameObject("fb").AddComponent<FBProbe>();
 		NBFB.instance = fb;
 		List<bool> got = new List<bool>();
@@ -269,7 +241,7 @@ public class PlatformTests
 	[Fact]
 	public void NoVideoOfferOrAVideoErrorShowsTheVideoError()
 	{
-		AppController app = App();
+		AppController app = HostRun.App();
 		app.OnSPBrandEngageResponseReceived(false);
 		app.OnSPBrandEngageErrorReceived("network");
 		Assert.Equal(Language.Get("TXT_VIDEOERROR"), DialogBody());

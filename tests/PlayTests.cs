@@ -77,18 +77,8 @@ public class PlayTests
 	// A device: player data (touch on), keys.
 	static string Device(PlayerData pd, params string[] keyValues)
 	{
-		string dir = Fresh();
 		pd.touchControls = 1;
-		PlayerPrefs.SetString("PLAYERDATA", JsonConvert.SerializeObject(pd));
-		for (int i = 0; i < keyValues.Length; i += 2) PlayerPrefs.SetString(keyValues[i], keyValues[i + 1]);
-		PlayerPrefs.Save();
-		return dir;
-	}
-
-	static PlayerData Saved(string dir)
-	{
-		EngineHost.DataPath = dir;
-		return JsonConvert.DeserializeObject<PlayerData>(PlayerPrefs.GetString("PLAYERDATA"));
+		return HostRun.Prefs(new[] { "PLAYERDATA", JsonConvert.SerializeObject(pd) }.Concat(keyValues).ToArray());
 	}
 
 	static string Get(string look, string p) => Regex.Match(look, "Canvas/" + Regex.Escape(p) + "  \"([^\"]*)\"").Groups[1].Value;
@@ -113,7 +103,7 @@ public class PlayTests
 			Assert.Equal(("2x", true), (Get(next, "OrderStart/Size"), name != Get(next, "OrderStart/Name")));
 			Assert.Matches("play checkoff(.|\n)*play bell(.|\n)*Reporting score " + Cents(total) + " on leaderboard com.cymetor.skyburger.wages", g.All.ToString());
 		}
-		PlayerData pd = Saved(dir);
+		PlayerData pd = HostRun.Saved(dir);
 		int c = Cents(total);
 		Assert.Equal((50000 + c, c, 1, c, 2, true), (pd.playerCents, pd.totalCentsEarned, pd.totalBurgers, pd.bestBurgerCents, pd.burgerSize, pd.playSeconds > 0));
 		string again = HostRun.Run("wait 3; look; tap AppNavigation.PushScene Stats; wait 2; look", "--data", dir);
@@ -128,14 +118,14 @@ public class PlayTests
 			g.Do(ToPlay + "; tap PlayController.ToPlayState");
 			Assert.Contains("OrderFail/ZapButton/Cost  \"1\"", g.Play(true));
 			Assert.Contains("play buzzer", g.All.ToString());
-			Assert.Equal(1, Saved(dir).burgerSize);
+			Assert.Equal(1, HostRun.Saved(dir).burgerSize);
 			string zapped = g.Do("tap PlayController.BunZapperTapped; look");
 			Assert.Matches("play zap(.|\n)*TopHud/Line0", zapped);
 			Assert.DoesNotContain("OrderFail/", zapped);
 			Assert.Contains("OrderComplete/Size  \"2x\"", g.Play());
 			Assert.Equal("3x", Get(g.Do("tap PlayController.OrderCompleteDismissed; look"), "OrderStart/Size"));
 		}
-		Assert.Equal((2, 3), (Saved(dir).playerZaps, Saved(dir).burgerSize));
+		Assert.Equal((2, 3), (HostRun.Saved(dir).playerZaps, HostRun.Saved(dir).burgerSize));
 	}
 
 	[Fact]
@@ -149,7 +139,7 @@ public class PlayTests
 		string free = g.Do("tap BuyZapsView.FreeZapTapped; wait 3; back; tap PlayController.BunZapperTapped; look");
 		Assert.DoesNotContain("BuyZaps/", free);	// back closed it
 		Assert.Contains("TopHud/Line0", free);	// zapped with the free zap
-		Assert.Equal(0, Saved(dir).playerZaps);
+		Assert.Equal(0, HostRun.Saved(dir).playerZaps);
 		g.Play(true);
 		string video = g.Do("tap PlayController.VideoRestartTapped; wait 3; look");
 		Assert.Matches("play zap(.|\n)*TopHud/Line0", video);
@@ -204,7 +194,8 @@ public class PlayTests
 		}
 		Match m = Regex.Match(dialog, "\"Congratulations!\" body \"You reached level 2! You earned 3 Zaps.\\\\n\\\\n10 new burgers unlocked!\\\\n\\\\n(\\d+) new custom");
 		Assert.True(m.Success, dialog);
-		Assert.Equal((2, 6), (Saved(dir).playerRank, Saved(dir).playerZaps));
+		Assert.Equal((2, 6), (HostRun.Saved(dir).playerRank, HostRun.Saved(dir).playerZaps));
+		EngineHost.DataPath = dir;
 		Assert.Equal(int.Parse(m.Groups[1].Value), PlayerPrefs.GetInt("customCharBadgeCount") + PlayerPrefs.GetInt("customTruckBadgeCount"));
 	}
 
@@ -316,9 +307,6 @@ public class PlayTests
 		AppController.appInstance.playerData = new PlayerData { playerRank = 3 };
 		Assert.Equal(OrderTable.UnlockedIngredients(3), Kinds(OrderTable.skyBurger));
 	}
-
-	[Fact]
-	public void CentsForLevel() => Assert.Equal(new long[] { 0, 1000, 6000, 23000, 68000 }, Enumerable.Range(1, 5).Select(AppController.CentsForLvl));
 
 	[Fact]
 	public void ReviewWaitStartsPerVersionAndNoBlocksTheRequest()

@@ -13,13 +13,6 @@ public class SyncTests
 {
 	static readonly HttpClient http = new HttpClient();
 
-	static PlayerData Saved(string dir)
-	{
-		return JsonConvert.DeserializeObject<PlayerData>((string)JObject.Parse(File.ReadAllText(Path.Combine(dir, "playerprefs.json")))["String"]["PLAYERDATA"]);
-	}
-
-	static string[] Looks(string output) { return output.Split("> look").Skip(1).Select(l => l.Split("\n> ")[0]).ToArray(); }
-
 	static string Url(int port) { return "http://127.0.0.1:" + port + "/"; }
 
 	static string Run(string cmds, string dir, int port) { return HostRun.Run(cmds, "--data", dir, "--sync", Url(port)); }
@@ -39,7 +32,7 @@ public class SyncTests
 			string second = Run(Options, dir, port);
 			Assert.Contains("Canvas/FCode/Value  \"" + code + "\"", HostRun.LastLook(second));
 			Assert.DoesNotContain("NBSync register", second);
-			Assert.Equal(code, Saved(dir).playerID);
+			Assert.Equal(code, HostRun.Saved(dir).playerID);
 		}
 		finally {
 			server.Stop();
@@ -55,7 +48,7 @@ public class SyncTests
 			string dir = HostRun.NewDir();
 			string output = Run("wait 4; tap MainMenuController.AuthenticateFB; wait 2", dir, port);
 			string fb = Regex.Match(output, @"\[facebook\] logged in as Player \((\w+)\)").Groups[1].Value;
-			Assert.Equal(fb, Saved(dir).playerFB);	// kept only once the server answered OK
+			Assert.Equal(fb, HostRun.Saved(dir).playerFB);	// kept only once the server answered OK
 			Assert.DoesNotContain("NBSync fb", output);
 		}
 		finally {
@@ -71,16 +64,16 @@ public class SyncTests
 		try {
 			string dir = HostRun.NewDir();
 			Run("wait 4", dir, port);
-			string id = Saved(dir).playerID;
+			string id = HostRun.Saved(dir).playerID;
 			foreach (string item in new[] { "z:5", "c:20" })
 				Assert.Equal("OK", http.GetStringAsync(Url(port) + "send?id=" + id + "&item=" + item + "&from=1").Result);
-			string[] looks = Looks(Run("wait 4; look; tap DialogController.RightButtonTapped; wait 1; look; tap DialogController.RightButtonTapped; wait 1; look", dir, port));
+			string[] looks = HostRun.Looks(Run("wait 4; look; tap DialogController.RightButtonTapped; wait 1; look; tap DialogController.RightButtonTapped; wait 1; look", dir, port));
 			Assert.Contains("DIALOG title \"\" body \"VelreBex sent you 5 Zaps\"", looks[0]);
 			Assert.Contains("DIALOG title \"\" body \"VelreBex sent you 20  money\"", looks[1]);
 			Assert.DoesNotContain("DIALOG", looks[2]);
 			Assert.Contains("Bux  \"520.00\"", looks[2]);
 			Assert.Contains("Zaps  \"8\"", looks[2]);
-			Assert.Equal((8, 52000L), (Saved(dir).playerZaps, Saved(dir).playerCents));
+			Assert.Equal((8, 52000L), (HostRun.Saved(dir).playerZaps, HostRun.Saved(dir).playerCents));
 			string again = HostRun.LastLook(Run("wait 4; look", dir, port));
 			Assert.DoesNotContain("DIALOG", again);
 			Assert.Contains("Zaps  \"8\"", again);
@@ -98,24 +91,13 @@ public class SyncTests
 		server.Stop();
 		string output = Run("wait 4; look; " + Options, HostRun.NewDir(), port);
 		Assert.Contains("NBSync register failed", output);
-		string[] looks = Looks(output);
+		string[] looks = HostRun.Looks(output);
 		Assert.Contains("Canvas/BottomBar/Bux  \"500.00\"", looks[0]);
 		Assert.Contains("screen Options", looks[1]);
 		Assert.Contains("Canvas/FCode/Value  \"\"", looks[1]);
 	}
 
 	// ---- in-process rules
-
-	static AppController App()
-	{
-		EngineHost.Reset();
-		EngineHost.DataPath = HostRun.NewDir();
-		Scenes.Register();
-		PlatformStandIns.Folder = Path.Combine(EngineHost.DataPath, "services");
-		AppController app = AppController.appInstance;
-		app.playerData = new PlayerData();
-		return app;
-	}
 
 	static List<string> Dialogs()
 	{
@@ -138,7 +120,7 @@ public class SyncTests
 	[InlineData("x:7", "1", 3, 50000, "VelreBex sent you 7 ")]
 	public void ItemsFromTheServerAreCreditedByTypeAndSender(string item, string from, int zaps, long cents, string dialog)
 	{
-		AppController app = App();
+		AppController app = HostRun.App();
 		GameObject go = new GameObject("sb");
 		go.SetActive(false);
 		go.AddComponent<SBSyncItems>().HandleSyncItems(new List<NBSyncItem> { new NBSyncItem { itemStr = item, itemFrom = from } });
@@ -153,7 +135,7 @@ public class SyncTests
 		SyncServer server = new SyncServer();
 		int port = server.Start(0);
 		try {
-			AppController app = App();
+			AppController app = HostRun.App();
 			string id = http.GetStringAsync(Url(port) + "register").Result;
 			foreach (string item in new[] { "z:2", "z:many" })
 				http.GetStringAsync(Url(port) + "send?id=" + id + "&item=" + item + "&from=1").Wait();
