@@ -165,9 +165,11 @@ static class Program
 			return false;
 		}
 		string typeName = target.Substring(0, dot), member = target.Substring(dot + 1);
+		// The game's scripts and the engine's UI (a Button's onClick); never a plug-in stand-in.
 		Type type = new[] { typeof(AppController).Assembly, typeof(GameObject).Assembly }
 			.SelectMany(a => a.GetTypes())
-			.FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && (t.Name == typeName || t.FullName == typeName));
+			.FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && (t.Assembly == typeof(AppController).Assembly || t.Namespace == "UnityEngine.UI")
+				&& (t.Name == typeName || t.FullName == typeName));
 		if (type == null) {
 			Console.WriteLine("error: no component type " + typeName);
 			return false;
