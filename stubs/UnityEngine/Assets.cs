@@ -15,7 +15,7 @@ namespace UnityEngine
 		public int height { get; protected set; }
 	}
 
-	public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	/// <summary>Only the size is kept.</summary>
 	public sealed class Texture2D : Texture
@@ -53,7 +53,6 @@ namespace UnityEngine
 	{
 		internal byte[] data;
 		public string text { get { return WWW.Decode(data); } }
-		public byte[] bytes { get { return data; } }
 	}
 
 	public sealed class AudioClip : Object { }
@@ -79,8 +78,6 @@ namespace UnityEngine
 			if (isPlaying && clip != null && !mute) Debug.Log("[audio] stop " + clip.name);
 			isPlaying = false;
 		}
-
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1); }
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
@@ -130,13 +127,13 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum ThreadPriority { Normal = 2, High = 4 }
 
 	/// <summary>
 	/// "file://" URLs and plain paths are read at once; http(s) URLs load in the background (isDone when finished).
 	/// A missing file sets error; the texture is then a blank 8x8.
 	/// </summary>
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient();
 		volatile bool done;
@@ -147,9 +144,7 @@ namespace UnityEngine
 		public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
 		public bool isDone { get { return done; } }
 		public string error { get { return err; } }
-		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text { get { return Decode(data); } }
-		public Texture2D texture { get { return MakeTexture(); } }
 		public Texture2D textureNonReadable { get { return MakeTexture(); } }
 
 		public WWW(string url)
@@ -191,7 +186,5 @@ namespace UnityEngine
 			string s = Encoding.UTF8.GetString(b);
 			return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
 		}
-
-		public void Dispose() { }
 	}
 }

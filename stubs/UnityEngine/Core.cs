@@ -57,7 +57,6 @@ namespace UnityEngine
 			return original is Component c ? copy.GetComponent(c.GetType()) : copy;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 	}
 
 	public sealed class GameObject : Object
@@ -66,8 +65,6 @@ namespace UnityEngine
 		internal bool hidden, dontDestroy, active = true;
 		internal string prefabPath;
 		Transform tr;
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name, params Type[] components)
 		{
@@ -80,7 +77,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return tr; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (tr.parentT == null || tr.parentT.gameObject.activeInHierarchy); } }
 
@@ -96,7 +92,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+				foreach (Type r in new[] { rc.m_Type0 })
 					if (r != null && GetComponent(r) == null) AddComponent(r);
 			if (typeof(Transform).IsAssignableFrom(type))
 			{
@@ -193,12 +189,7 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 	}
 
@@ -226,13 +217,6 @@ namespace UnityEngine
 			EngineHost.Step(co);
 			return co;
 		}
-
-		public void StopCoroutine(Coroutine routine) { if (routine != null) EngineHost.Finish(routine); }
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine co in EngineHost.coroutines.ToArray()) if (co.owner == (object)this) EngineHost.Finish(co);
-		}
 	}
 
 	public class YieldInstruction { }
@@ -251,13 +235,12 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
 	}
 
 	/// <summary>World position = parent.position + parent.lossyScale * localPosition; rotations do not compose.</summary>
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentT;
 		internal List<Transform> children = new List<Transform>();
@@ -267,9 +250,7 @@ namespace UnityEngine
 
 		public virtual Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		public Quaternion localRotation { get { return rot; } set { rot = value; } }
 		public Quaternion rotation { get { return rot; } set { rot = value; } }
-		public Vector3 eulerAngles { get { return rot.eulerAngles; } set { rot = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); } }
 
 		public virtual Vector3 position
@@ -303,7 +284,6 @@ namespace UnityEngine
 
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public void Rotate(Vector3 eulers) { rot = rot * Quaternion.Euler(eulers); }
 

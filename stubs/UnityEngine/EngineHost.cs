@@ -74,7 +74,6 @@ namespace UnityEngine
 			if (coroutines.Exists(c => !c.done && c.wait is WWW w && !w.isDone)) System.Threading.Thread.Sleep(16);
 			Time.frameCount++;
 			now += 1.0 / 60;
-			Time.time = (float)now;
 			Time.deltaTime = 1f / 60;
 			keysNow = keysNext;
 			keysNext = new HashSet<KeyCode>();
@@ -83,11 +82,9 @@ namespace UnityEngine
 			while (fixedNow + fdt <= now + 1e-9)
 			{
 				fixedNow += fdt;
-				Time.time = (float)fixedNow;
 				Time.deltaTime = (float)fdt;
 				foreach (MonoBehaviour b in Sorted()) if (b.started && !b.destroyed && b.isActiveAndEnabled) Call(b, "FixedUpdate");
 			}
-			Time.time = (float)now;
 			Time.deltaTime = 1f / 60;
 			foreach (MonoBehaviour b in Sorted()) if (b.started && !b.destroyed && b.isActiveAndEnabled) Call(b, "Update");
 			Resume(false);
@@ -141,7 +138,7 @@ namespace UnityEngine
 			SceneBuilder = null; pendingScene = null; CurrentScene = null; QuitRequested = false;
 			hiddenMode = deferAwake = 0;
 			seqCounter = 0; now = fixedNow = 0; firstFrameDone = false;
-			Time.frameCount = 0; Time.time = 0; Time.deltaTime = 1f / 60; Time.fixedDeltaTime = 0.02f;
+			Time.frameCount = 0; Time.deltaTime = 1f / 60; Time.fixedDeltaTime = 0.02f;
 			Application.targetFrameRate = -1;
 			Input.acceleration = Vector3.zero; Input.mousePosition = Vector3.zero;
 			Screen.orient = ScreenOrientation.Unknown; Screen.sleepTimeout = SleepTimeout.SystemSetting;

@@ -14,15 +14,11 @@ namespace UnityEngine
 		public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
-		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 1e-10f; }
 		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Vector2 v && x == v.x && y == v.y; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2; }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public override string ToString() { return "(" + x.ToString("F1", CultureInfo.InvariantCulture) + ", " + y.ToString("F1", CultureInfo.InvariantCulture) + ")"; }
 	}
 
@@ -35,9 +31,7 @@ namespace UnityEngine
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
@@ -67,18 +61,6 @@ namespace UnityEngine
 			Quaternion qz = new Quaternion(0, 0, Mathf.Sin(e.z * r), Mathf.Cos(e.z * r));
 			return qy * qx * qz;
 		}
-
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				double d = 180 / Math.PI;
-				double ex = Math.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1)) * d;
-				double ey = Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y)) * d;
-				double ez = Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z)) * d;
-				return new Vector3((float)((ex + 360) % 360), (float)((ey + 360) % 360), (float)((ez + 360) % 360));
-			}
-		}
 	}
 
 	public struct Rect
@@ -95,8 +77,7 @@ namespace UnityEngine
 
 	public struct Color
 	{
-		public float r, g, b, a;
-		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public Color(float r, float g, float b, float a) { }
 		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white { get { return new Color(1, 1, 1); } }
 	}
@@ -105,7 +86,6 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Min(float a, float b) { return Math.Min(a, b); }
 		public static int Min(int a, int b) { return Math.Min(a, b); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
@@ -120,7 +100,5 @@ namespace UnityEngine
 	{
 		internal static System.Random rng = new System.Random();
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-		/// <summary>Both ends inclusive, like Unity.</summary>
-		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
 	}
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Console.WriteLine("ERROR: " + (message == null ? "Null" : message.ToString())); }
 	}
 
@@ -18,12 +17,11 @@ namespace UnityEngine
 	{
 		/// <summary>1/60 in a frame; fixedDeltaTime inside FixedUpdate.</summary>
 		public static float deltaTime { get; internal set; } = 1f / 60;
-		public static float time { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; internal set; }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public sealed class AsyncOperation : YieldInstruction { }
 
@@ -34,7 +32,6 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return EngineHost.DataPath; } }
 		public static string streamingAssetsPath { get { return EngineHost.StreamingAssetsPath; } }
 		public static int loadedLevel { get { return EngineHost.SceneNames.IndexOf(EngineHost.CurrentScene); } }
-		public static string loadedLevelName { get { return EngineHost.CurrentScene; } }
 
 		/// <summary>Loads at the end of the frame.</summary>
 		public static void LoadLevel(string name)
@@ -55,7 +52,7 @@ namespace UnityEngine
 		public static void Quit() { Debug.Log("[quit]"); EngineHost.QuitRequested = true; }
 	}
 
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
 
 	public static class SleepTimeout
 	{
@@ -86,7 +83,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input
 	{
@@ -134,10 +131,8 @@ namespace UnityEngine
 		}
 
 		public static int GetInt(string key, int defaultValue = 0) { return data.Int.TryGetValue(key, out int v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0) { return data.Float.TryGetValue(key, out float v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return data.String.TryGetValue(key, out string v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { Set(data.Int, key, value); }
-		public static void SetFloat(string key, float value) { Set(data.Float, key, value); }
 		public static void SetString(string key, string value) { Set(data.String, key, value); }
 		public static bool HasKey(string key) { return data.Int.ContainsKey(key) || data.Float.ContainsKey(key) || data.String.ContainsKey(key); }
 		public static void DeleteKey(string key) { data.Int.Remove(key); data.Float.Remove(key); data.String.Remove(key); Save(); }
@@ -151,7 +146,6 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public static Camera main { get { return EngineHost.mainCamera; } }
-		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
@@ -199,7 +193,6 @@ namespace UnityEngine
 		float stateTime;
 
 		public void CrossFade(string stateName, float transitionDuration) { Enter(stateName); }
-		public void Play(string stateName) { Enter(stateName); }
 
 		internal void Enter(string state)
 		{
@@ -227,7 +220,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 	}
@@ -244,7 +236,6 @@ namespace UnityEngine.SceneManagement
 {
 	public static class SceneManager
 	{
-		public static void LoadScene(string sceneName) { Application.LoadLevel(sceneName); }
 	}
 }
 

@@ -11,8 +11,6 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
 	}
 
@@ -20,8 +18,6 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
 	}
 }
@@ -100,9 +96,8 @@ namespace UnityEngine.UI
 
 	public class RectOffset
 	{
-		public int left, right, top, bottom;
+		public int left, right, top;
 		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
 	}
 
 	[RequireComponent(typeof(RectTransform))]
@@ -118,7 +113,7 @@ namespace UnityEngine.UI
 	/// </summary>
 	public class GridLayoutGroup : LayoutGroup
 	{
-		public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
+		public enum Constraint { FixedColumnCount = 1, FixedRowCount = 2 }
 		public Vector2 cellSize { get; set; } = new Vector2(100, 100);
 		public Vector2 spacing { get; set; }
 		public Constraint constraint { get; set; }
