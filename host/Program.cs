@@ -39,7 +39,7 @@ static class Program
 			PlatformStandIns.PlayerName = player;
 		}
 		if (sync != null) {
-			NBSync.serverURL = sync;
+			NBSync.serverURL = sync.TrimEnd('/') + "/";
 		}
 		EngineHost.SetScreen(w, h);
 		EngineHost.SceneNames = Scenes.Names;
@@ -103,6 +103,7 @@ static class Program
 		case "pause":
 		case "resume":
 			Run(() => EngineHost.ApplicationPause(cmd == "pause"));
+			paused = cmd == "pause";
 			Frames(1);
 			return;
 		case "look":
@@ -122,9 +123,12 @@ static class Program
 		return float.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v);
 	}
 
+	// A backgrounded app gets no frames until resume.
+	static bool paused;
+
 	static void Frames(int n)
 	{
-		for (int i = 0; i < n && !EngineHost.QuitRequested; i++) {
+		for (int i = 0; i < n && !EngineHost.QuitRequested && !paused; i++) {
 			Run(EngineHost.Frame);
 		}
 	}

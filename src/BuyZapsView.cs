@@ -98,10 +98,10 @@ public class BuyZapsView : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Grants exactly one unit per completed video; it only changes playerZaps, nothing here saves
-	/// it.
+	/// Grants exactly one unit per completed video and saves it.
 	/// </summary>
 	public void OnFreeZapVideoCompleted() {
 		AppController.appInstance.playerData.playerZaps ++;
+		AppController.appInstance.SaveGame();
 	}
 }

@@ -317,8 +317,7 @@ public class IngredientStack : MonoBehaviour {
 
 	// for the time attack mode
 	public void ZapBun() {
-		// This only strips the top piece if it is a top bun. The save string and counts are left
-		// unchanged.
+		// This only strips the top piece if it is a top bun, from the counts and the save string too.
 		Ingredient lastIng = ingredients[ingredients.Count-1];
 		if (lastIng.GetType() == IngType.TopBun) {
 
@@ -328,6 +327,10 @@ public class IngredientStack : MonoBehaviour {
 
 			ingredients.RemoveAt(ingredients.Count-1);
 			Destroy(lastIng.go);
+			counts[IngType.TopBun] -= 1;
+			ingCount -= 1;
+			int cut = saveStr.LastIndexOfAny(new char[] {':', ','});
+			saveStr = saveStr.Substring(0, saveStr[cut] == ',' ? cut : cut + 1);
 		}
 	}
 

@@ -7,7 +7,7 @@ using UnityEngine;
 public class NBFB : MonoBehaviour
 {
     // Variables
-    private bool _NBSyncEnabled = true;
+    private bool _NBSyncEnabled = false;
     
     public static NBFB instance;
 
@@ -164,12 +164,11 @@ public class NBFB : MonoBehaviour
 
             if (_onLoginComplete != null)
             {
-                // Only a success with a callback set logs the analytics event; without a callback
-                // nothing is recorded.
                 _onLoginComplete(true);
-                FlurryPlugin.instance.LogEvent("FB_LOGIN");
 
             }
+            // Every successful login logs the analytics event.
+            FlurryPlugin.instance.LogEvent("FB_LOGIN");
             return;
         }
 

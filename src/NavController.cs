@@ -12,13 +12,18 @@ public static class NavController
 	private static Queue<DlgStub> dialogs = new Queue<DlgStub>();
 	private static GameObject shownDialog;
 	private static GameObject loadingObj;
+	private static GameObject opening;
 	private static DialogPump pump;
 
 	/// <summary>
-	/// The first screen pushed is the root, already loading, so it is only recorded.
+	/// The first screen pushed is the root, already loading, so it is only recorded. Like a pop or
+	/// a load, it is ignored while a screen is still opening, so the stack matches the screen.
 	/// </summary>
 	public static void PushScene(string name)
 	{
+		if (opening != null) {
+			return;
+		}
 		scenes.Add(name);
 		if (scenes.Count > 1) {
 			OpenScene(name);
@@ -30,7 +35,7 @@ public static class NavController
 	/// </summary>
 	public static void PopScene()
 	{
-		if (scenes.Count < 2) {
+		if (scenes.Count < 2 || opening != null) {
 			return;
 		}
 		scenes.RemoveAt(scenes.Count - 1);
@@ -42,6 +47,9 @@ public static class NavController
 	/// </summary>
 	public static void loadScene(string name)
 	{
+		if (opening != null) {
+			return;
+		}
 		if (scenes.Count > 0) {
 			scenes.RemoveAt(scenes.Count - 1);
 		}
@@ -56,8 +64,8 @@ public static class NavController
 	private static void OpenScene(string name)
 	{
 		Log.Out("NavController open " + name);
-		GameObject go = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Loading"));
-		go.GetComponent<LoadingController>().sceneToLoad = name;
+		opening = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/Loading"));
+		opening.GetComponent<LoadingController>().sceneToLoad = name;
 	}
 
 	public static void ShowDialog(string title, string body, string leftLabel, string rightLabel, Action<int> onSelect, string spritePath = null)

@@ -155,6 +155,9 @@ public class PersistentBehavior : MonoBehaviour {
 				// progress never overwrites local data.
 				if (loadedPlayerData.playSeconds > AppController.appInstance.playerData.playSeconds) {
 					AppController.appInstance.playerData = loadedPlayerData;
+					// The copy taken is saved on the device too.
+					PlayerPrefs.SetString("PLAYERDATA", result.Snapshot.stringData);
+					PlayerPrefs.Save();
 					AppController.triggleCloudDataChange ();
 				} else {
 				}				

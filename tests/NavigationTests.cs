@@ -29,6 +29,20 @@ public class NavigationTests
 	}
 
 	[Fact]
+	public void BackTwiceQuicklyOnAWardrobeEndsOnCustomizeAndOneMoreReachesTheMenu()
+	{
+		string[] looks = HostRun.Looks(HostRun.Run("wait 3; tap AppNavigation.PushScene Customize; wait 1; tap CustomizeScreen.CustomizePlayer; wait 1; "
+			+ "back; back; wait 2; look; back; wait 2; look", "--data", HostRun.NewDir()));
+		Assert.Equal(new[] { "Customize", "MainMenu" }, looks.Select(ScreenOf));
+	}
+
+	[Fact]
+	public void ANewPlayersPayRateIsZero()
+	{
+		Assert.Contains("PayRate/Value  \"0.00 / hour\"", HostRun.LastLook(HostRun.Run("wait 3; tap AppNavigation.PushScene Stats; wait 1; look", "--data", HostRun.NewDir())));
+	}
+
+	[Fact]
 	public void MenuButtonsOpenScreensAndBackReturnsUntilTheMenuQuits()
 	{
 		string output = HostRun.Run("wait 3; tap AppNavigation.PushScene Options; look; wait 1; look; back; wait 1; look; "

@@ -60,6 +60,16 @@ public class PlatformTests
 	}
 
 	[Fact]
+	public void ACloudCopyTakenIsStillThereAfterARestart()
+	{
+		string services = HostRun.NewDir(), dir = HostRun.NewDir();
+		Run("wait 4; tap AppNavigation.PushScene Options; wait 2; tap OptionsController.ControlsPressed",
+			HostRun.Prefs("PLAYERDATA", "{\"playSeconds\":600,\"playerCents\":77700}"), "--services", services, "--player", "Alice");
+		Run("wait 4; resume; wait 2", dir, "--services", services, "--player", "Alice");
+		Assert.Contains("Bux  \"777.00\"", HostRun.LastLook(Run("wait 4; look", dir)));
+	}
+
+	[Fact]
 	public void BuyZapsShowsThePricesAndAPurchaseCreditsNothing()
 	{
 		string dir = HostRun.Prefs("PLAYERDATA", "{\"playerZaps\":0}", "orderProgress", "0:1:3,2");
@@ -90,6 +100,14 @@ public class PlatformTests
 	}
 
 	[Fact]
+	public void AFreeZapIsSavedWhenGranted()
+	{
+		HostRun.App();
+		new GameObject("zaps").AddComponent<BuyZapsView>().OnFreeZapVideoCompleted();
+		Assert.Equal(4, HostRun.Saved(EngineHost.DataPath).playerZaps);
+	}
+
+	[Fact]
 	public void FreeCashAddsFiftyAfterTheVideo()
 	{
 		string dir = HostRun.NewDir();
@@ -109,6 +127,12 @@ public class PlatformTests
 		Assert.Equal(new[] { "Connect", "", "Disconnect", "Connect", "Connect" }, label);
 		Assert.DoesNotContain("FacebookButton", looks[1]);
 		Assert.Contains("screen MainMenu", looks[4]);
+	}
+
+	[Fact]
+	public void EveryFacebookLoginLogsFBLogin()
+	{
+		Assert.Contains("[flurry] FB_LOGIN", Run("wait 4; tap MainMenuController.AuthenticateFB; wait 1", HostRun.NewDir()));
 	}
 
 	[Fact]

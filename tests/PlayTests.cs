@@ -129,6 +129,17 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void AZappedOrderQuitAndPlayedAgainGoesOnWithoutTheTopBun()
+	{
+		using var g = new Game(Device(new PlayerData { burgerSize = 2 }));
+		g.Do(ToPlay + "; tap PlayController.ToPlayState");
+		g.Play(true);
+		g.Do("tap PlayController.BunZapperTapped; back; wait 1; tap DialogController.LeftButtonTapped; wait 2; tap AppNavigation.PushScene Play; wait 2; tap PlayController.ToPlayState; wait 1");
+		Assert.DoesNotContain("2", Stacked(g.Do("look")).Split(','));
+		Assert.Contains("OrderComplete/Size  \"2x\"", g.Play());
+	}
+
+	[Fact]
 	public void WithoutZapsBuyPanelOpensVideosZapAndNextStartsAtSizeOne()
 	{
 		string dir = Device(new PlayerData { burgerSize = 3, playerZaps = 0 });
@@ -291,7 +302,11 @@ public class PlayTests
 		tall.AddIngredient(new Ingredient(TopBun), e);	// past height 100: scrolls a piece
 		Assert.Equal(y - 64 / 6.83f, tall.targetScroll, 3);
 		tall.ZapBun();
-		Assert.Equal((Beef, y), (tall.Top().GetType(), tall.targetScroll));
+		Assert.Equal((Beef, y, "0:1:" + string.Join(",", Enumerable.Repeat(3, 10))), (tall.Top().GetType(), tall.targetScroll, tall.SaveString()));
+		IngredientStack bun = Stack(e, plain, 1, TopBun);
+		bun.ZapBun();
+		bun.AddIngredient(new Ingredient(Beef), e);
+		Assert.Equal("0:1:3", bun.SaveString());	// no comma before the first piece
 	}
 
 	[Fact]

@@ -40,16 +40,14 @@ public class SyncTests
 	}
 
 	[Fact]
-	public void FacebookLoginHandsItsIdToTheServer()
+	public void FacebookLoginSendsNothingToTheServer()
 	{
 		SyncServer server = new SyncServer();
 		int port = server.Start(0);
 		try {
 			string dir = HostRun.NewDir();
 			string output = Run("wait 4; tap MainMenuController.AuthenticateFB; wait 2", dir, port);
-			string fb = Regex.Match(output, @"\[facebook\] logged in as Player \((\w+)\)").Groups[1].Value;
-			Assert.Equal(fb, HostRun.Saved(dir).playerFB);	// kept only once the server answered OK
-			Assert.DoesNotContain("NBSync fb", output);
+			Assert.Null(HostRun.Saved(dir).playerFB);
 		}
 		finally {
 			server.Stop();
