@@ -172,8 +172,8 @@ public class GooglePlaySavedGamesManager : SA_Singleton<GooglePlaySavedGamesMana
 	public static event Action<GooglePlayResult> ActionAvailableGameSavesLoaded;
 	public static event Action<GP_SpanshotLoadResult> ActionGameSaveResult;
 
-	// This process is one device of the account.
-	static readonly string Device = Guid.NewGuid().ToString();
+	// The data folder is one device of the account.
+	static string Device { get { return Application.persistentDataPath; } }
 	// Modified time of each title as this device last loaded or saved it.
 	static readonly Dictionary<string, long> seen = new Dictionary<string, long>();
 

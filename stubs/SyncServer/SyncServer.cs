@@ -108,9 +108,9 @@ public static class Program
 		var server = new SyncServer(state);
 		port = server.Start(port);
 		Console.WriteLine("Sync server on http://127.0.0.1:" + port + "/");
+		// Runs until Ctrl+C or a termination signal, also in the background with no input.
 		var done = new ManualResetEventSlim();
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
-		new Thread(() => { while (Console.In.ReadLine() != null) { } done.Set(); }) { IsBackground = true }.Start();
 		done.Wait();
 		server.Stop();
 	}
