@@ -29,9 +29,20 @@ static class Look
 		}
 	}
 
+	// The buttons a touch reaches: active and shown; while a dialog or the loading cover is up, only its own.
+	public static List<(Button b, string path)> Tappable()
+	{
+		var all = Walk().ToList();
+		string cover = all.LastOrDefault(p => p.go.GetComponent<DialogController>() != null || p.go.GetComponent<LoadingController>() != null).path;
+		return all.Where(p => cover == null || p.path == cover || p.path.StartsWith(cover + "/"))
+			.Select(p => (b: p.go.GetComponent<Button>(), p.path))
+			.Where(p => p.b != null && p.b.enabled && (p.b.image == null || p.b.image.enabled)).ToList();
+	}
+
 	public static void Print()
 	{
 		var objects = Walk().ToList();
+		var taps = Tappable().Select(p => p.b.gameObject).ToList();
 		Console.WriteLine("screen " + EngineHost.CurrentScene + " " + Screen.width + "x" + Screen.height);
 		foreach (var (go, _) in objects) {
 			DialogController d = go.GetComponent<DialogController>();
@@ -69,6 +80,7 @@ static class Look
 			if (go.transform is RectTransform rt && (rt.anchorMin != Vector2.zero || rt.anchorMax != Vector2.one)) {
 				parts.Add("anchors (" + F(rt.anchorMin.x) + "," + F(rt.anchorMin.y) + ")-(" + F(rt.anchorMax.x) + "," + F(rt.anchorMax.y) + ")");
 			}
+			if (taps.Contains(go)) parts.Add("[tap]");
 			Console.WriteLine(path + "  " + string.Join("  ", parts));
 		}
 	}

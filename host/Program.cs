@@ -106,6 +106,7 @@ static class Program
 			Frames(1);
 			return;
 		case "look":
+			Run(EngineHost.RunStarts);
 			Look.Print();
 			return;
 		case "tap":
@@ -114,7 +115,7 @@ static class Program
 			}
 			return;
 		}
-		Console.WriteLine("error: commands are: frames N | wait S | tap Type.Method [arg] [@Object] | tilt X | touch X | back | pause | resume | look | quit");
+		Console.WriteLine("error: commands are: frames N | wait S | tap NAME | tap Type.Method [arg] [@Object] | tilt X | touch X | back | pause | resume | look | quit");
 	}
 
 	static bool Num(string s, out float v)
@@ -160,9 +161,8 @@ static class Program
 		string target = sp < 0 ? spec : spec.Substring(0, sp);
 		string arg = sp < 0 ? null : spec.Substring(sp + 1).Trim();
 		int dot = target.LastIndexOf('.');
-		if (dot <= 0) {
-			Console.WriteLine("error: tap needs Type.Method");
-			return false;
+		if (dot <= 0 || spec.Contains('/')) {
+			return TapButton(spec);
 		}
 		string typeName = target.Substring(0, dot), member = target.Substring(dot + 1);
 		// The game's scripts and the engine's UI (a Button's onClick); never a plug-in stand-in.
@@ -219,6 +219,19 @@ static class Program
 			call = () => inv.Invoke(ev, null);
 		}
 		Run(call);
+		return true;
+	}
+
+	// "NAME" or a path as look prints it (or its end): clicks that button if a touch reaches it.
+	static bool TapButton(string name)
+	{
+		Run(EngineHost.RunStarts);
+		var found = Look.Tappable().Where(p => p.path == name || p.path.EndsWith("/" + name)).ToList();
+		if (found.Count != 1) {
+			Console.WriteLine("error: " + (found.Count == 0 ? "no button " + name + " can be tapped" : found.Count + " buttons " + name + ": " + string.Join(", ", found.Select(p => p.path))));
+			return false;
+		}
+		Run(found[0].b.onClick.Invoke);
 		return true;
 	}
 

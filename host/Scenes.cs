@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 static class Scenes
@@ -42,7 +43,7 @@ static class Scenes
 		case "CustomizeMale": Wardrobe<CustomizeMaleController>("LBL_COOK"); break;
 		case "CustomizeTruck": Wardrobe<CustomizeTruckController>("LBL_TRUCK"); break;
 		case "Test1": Test1(); break;
-		case "Test2": Canvas().gameObject.AddComponent<Scene2Controller>(); Btn(CanvasRT, "BackButton"); break;
+		case "Test2": var s2 = Canvas().gameObject.AddComponent<Scene2Controller>(); Btn(CanvasRT, "BackButton", null, s2.backButtonTapped); break;
 		default: Debug.LogError("No such scene: " + scene); break;
 		}
 	}
@@ -85,10 +86,13 @@ static class Scenes
 		return i;
 	}
 
-	// A button (Image + Button); with a label, a child "Label" Text.
-	static Button Btn(Transform parent, string name, string label = null)
+	// A button (Image + Button); with a label, a child "Label" Text; click is the handler the editor's onClick calls.
+	static Button Btn(Transform parent, string name, string label = null, UnityAction click = null)
 	{
 		var b = Img(parent, name).gameObject.AddComponent<Button>();
+		if (click != null) {
+			b.onClick.AddListener(click);
+		}
 		if (label != null) {
 			Txt(b.transform, "Label", label);
 		}
@@ -155,7 +159,7 @@ static class Scenes
 	{
 		var c = Canvas();
 		var menu = c.gameObject.AddComponent<MainMenuController>();
-		c.gameObject.AddComponent<AppNavigation>();
+		var nav = c.gameObject.AddComponent<AppNavigation>();
 		menu.titleImg = Img(c, "Title");
 		var cook = Ui(c, "Cook");
 		cook.gameObject.AddComponent<AnimatedCharacter>();
@@ -166,12 +170,12 @@ static class Scenes
 		menu.female = Look<Female>(cook, 0.05f, 0.2f, 0.55f, 0.2f);
 		menu.male = Look<Male>(cook, 0.05f, 0.2f, 0.55f, 0.2f);
 		menu.truck = Look<Truck>(Ui(c, "TruckPanel"), 0.4f, 0.12f, 1f, 0.12f);
-		Btn(c, "PlayButton", "BTNLBL_PLAY");
-		Btn(c, "StatsButton", "LBL_STATS");
-		Btn(c, "OptionsButton", "LBL_OPTIONS");
-		var cust = Btn(c, "CustomizeButton", "LBL_CUSTOMIZE");
+		Btn(c, "PlayButton", "BTNLBL_PLAY", () => nav.PushScene("Play"));
+		Btn(c, "StatsButton", "LBL_STATS", () => nav.PushScene("Stats"));
+		Btn(c, "OptionsButton", "LBL_OPTIONS", () => nav.PushScene("Options"));
+		var cust = Btn(c, "CustomizeButton", "LBL_CUSTOMIZE", () => nav.PushScene("Customize"));
 		menu.customizeBadge = Badge(cust.transform, "Badge");
-		var fb = Btn(c, "FacebookButton");
+		var fb = Btn(c, "FacebookButton", null, menu.AuthenticateFB);
 		fb.gameObject.AddComponent<FBButton>().AlwaysShow = false;
 		Txt(fb.transform, "Label").gameObject.AddComponent<FBButtonText>();
 		var bar = Ui(c, "BottomBar").gameObject.AddComponent<BottomPlayerBarController>();
@@ -235,7 +239,7 @@ static class Scenes
 		pc.check0 = checks[0]; pc.check1 = checks[1]; pc.check2 = checks[2]; pc.check3 = checks[3]; pc.check4 = checks[4]; pc.check5 = checks[5];
 		pc.oIng0 = ings[0]; pc.oIng1 = ings[1]; pc.oIng2 = ings[2]; pc.oIng3 = ings[3]; pc.oIng4 = ings[4]; pc.oIng5 = ings[5];
 		pc.oLbl0 = lbls[0]; pc.oLbl1 = lbls[1]; pc.oLbl2 = lbls[2]; pc.oLbl3 = lbls[3]; pc.oLbl4 = lbls[4]; pc.oLbl5 = lbls[5];
-		pc.pauseGO = Btn(c, "PauseButton").gameObject;
+		pc.pauseGO = Btn(c, "PauseButton", null, pc.ToPauseState).gameObject;
 		pc.pauseGO.SetActive(false);
 
 		// order start panel (shown at first)
@@ -252,8 +256,8 @@ static class Scenes
 		sv.ing4 = Img(start, "Ing4"); sv.amt4 = Txt(start, "Amt4");
 		sv.ing5 = Img(start, "Ing5"); sv.amt5 = Txt(start, "Amt5");
 		sv.ing6 = Img(start, "Ing6");
-		Btn(start, "PlayButton", "BTNLBL_PLAY");
-		Btn(start, "BackButton", "BTNLBL_BACK");
+		Btn(start, "PlayButton", "BTNLBL_PLAY", pc.ToPlayState);
+		Btn(start, "BackButton", "BTNLBL_BACK", pc.BackButton);
 		pc.orderStartObj = start.gameObject;
 
 		// order complete panel
@@ -266,8 +270,8 @@ static class Scenes
 		cv.tipLbl = Txt(done, "Tip");
 		Txt(done, "TotalLabel", "LBL_TOTAL");
 		cv.totalLbl = Txt(done, "Total");
-		Btn(done, "ShareButton", "BTNLBL_SHARE");
-		Btn(done, "NextButton", "BTNLBL_NEXT");
+		Btn(done, "ShareButton", "BTNLBL_SHARE", cv.ShareBurgerTapped);
+		Btn(done, "NextButton", "BTNLBL_NEXT", pc.OrderCompleteDismissed);
 		pc.orderCompleteObj = done.gameObject;
 
 		// order fail panel
@@ -275,15 +279,15 @@ static class Scenes
 		var fv = fail.gameObject.AddComponent<OrderFailController>();
 		fv.titleShadowLbl = Txt(fail, "TitleShadow");
 		fv.titleLbl = Txt(fail, "Title", "LBL_ORDERFAILED");
-		var zap = Btn(fail, "ZapButton");
+		var zap = Btn(fail, "ZapButton", null, pc.BunZapperTapped);
 		fv.zapTitleLbl = Txt(zap.transform, "Title", "LBL_ZAP");
 		fv.zapContinueLbl = Txt(zap.transform, "Continue", "LBL_CONTINUE");
 		fv.zapCostLbl = Txt(zap.transform, "Cost");
-		var video = Btn(fail, "VideoButton");
+		var video = Btn(fail, "VideoButton", null, pc.VideoRestartTapped);
 		fv.restartTitleLbl = Txt(video.transform, "Title", "LBL_RESTART");
 		fv.restartCostLbl = Txt(video.transform, "Cost", "LBL_VIDEO");
 		fv.testLbl = Txt(fail, "Test", "LBL_TEST");
-		Btn(fail, "NextButton", "BTNLBL_NEXT");
+		Btn(fail, "NextButton", "BTNLBL_NEXT", pc.OrderFailNextPressed);
 		pc.orderFailObj = fail.gameObject;
 
 		// buy zaps panel
@@ -291,14 +295,14 @@ static class Scenes
 		var bv = buy.gameObject.AddComponent<BuyZapsView>();
 		bv.titleShadow = Txt(buy, "TitleShadow");
 		bv.title = Txt(buy, "Title", "LBL_BUYZAPS");
-		var z0 = Btn(buy, "Zaps0").transform;
+		var z0 = Btn(buy, "Zaps0", null, bv.Zaps0Tapped).transform;
 		bv.zaps0Name = Txt(z0, "Name"); bv.zaps0Price = Txt(z0, "Price");
-		var z1 = Btn(buy, "Zaps1").transform;
+		var z1 = Btn(buy, "Zaps1", null, bv.Zaps1Tapped).transform;
 		bv.zaps1Name = Txt(z1, "Name"); bv.zaps1Price = Txt(z1, "Price");
-		var z2 = Btn(buy, "Zaps2").transform;
+		var z2 = Btn(buy, "Zaps2", null, bv.Zaps2Tapped).transform;
 		bv.zaps2Name = Txt(z2, "Name"); bv.zaps2Price = Txt(z2, "Price");
-		Btn(buy, "FreeZapButton", "LBL_FREEZAP");
-		Btn(buy, "BackButton", "BTNLBL_BACK");
+		Btn(buy, "FreeZapButton", "LBL_FREEZAP", bv.FreeZapTapped);
+		Btn(buy, "BackButton", "BTNLBL_BACK", pc.BackButton);
 		pc.buyZapsObj = buy.gameObject;
 
 		done.gameObject.SetActive(false);
@@ -328,7 +332,7 @@ static class Scenes
 	{
 		var c = Canvas();
 		var st = c.gameObject.AddComponent<StatsController>();
-		c.gameObject.AddComponent<AppNavigation>();
+		var nav = c.gameObject.AddComponent<AppNavigation>();
 		c.gameObject.AddComponent<HardwareBackButtonListener>();
 		Txt(c, "Title", "LBL_STATS");
 		st.playerNameLbl = Txt(c, "PlayerName");
@@ -339,7 +343,7 @@ static class Scenes
 		st.burgersAmt = Row(c, "Burgers", "LBL_BURGERS");
 		st.bestBurgerAmt = Row(c, "BestBurger", "LBL_BESTBURGER");
 		st.highestOrderAmt = Row(c, "HighestOrder", "LBL_HIGHESTORDER");
-		Btn(c, "BackButton", "BTNLBL_BACK");
+		Btn(c, "BackButton", "BTNLBL_BACK", nav.PopScene);
 	}
 
 	// A labelled value: object NAME with a child "Label" (key) and a child "Value" (returned).
@@ -354,15 +358,15 @@ static class Scenes
 	{
 		var c = Canvas();
 		var op = c.gameObject.AddComponent<OptionsController>();
-		c.gameObject.AddComponent<AppNavigation>();
+		var nav = c.gameObject.AddComponent<AppNavigation>();
 		c.gameObject.AddComponent<HardwareBackButtonListener>();
 		Txt(c, "Title", "LBL_OPTIONS");
-		op.musicImg = Btn(c, "MusicButton", "LBL_MUSIC").image;
+		op.musicImg = Btn(c, "MusicButton", "LBL_MUSIC", op.MusicPressed).image;
 		op.musicImg.sprite = Resources.Load<Sprite>("Sprites/button_music_on");
-		op.sfxImg = Btn(c, "SfxButton", "LBL_SFX").image;
+		op.sfxImg = Btn(c, "SfxButton", "LBL_SFX", op.SfxPressed).image;
 		op.sfxImg.sprite = Resources.Load<Sprite>("Sprites/button_sound_on");
 		Txt(c, "ControlsTitle", "LBL_CONTROLS");
-		op.controlsLbl = Txt(Btn(c, "ControlsButton").transform, "Label");
+		op.controlsLbl = Txt(Btn(c, "ControlsButton", null, op.ControlsPressed).transform, "Label");
 		Txt(c, "SensitivityTitle", "LBL_SENSITIVITY");
 		var sl = Ui(c, "Sensitivity", 0.1f, 0.55f, 0.9f, 0.6f);
 		op.slider = sl.gameObject.AddComponent<Slider>();
@@ -370,37 +374,37 @@ static class Scenes
 		op.slider.maxValue = 2.5f;
 		op.sensHandleRT = Ui(sl, "Handle", 0, 0, 0, 1);
 		Txt(c, "LanguageTitle", "LBL_LANGUAGE");
-		Btn(c, "PrevLangButton");
+		Btn(c, "PrevLangButton", null, op.PrevLang);
 		op.langLbl = Txt(c, "Language");
-		Btn(c, "NextLangButton");
+		Btn(c, "NextLangButton", null, op.NextLang);
 		op.curLvl = Txt(c, "Level", "LBL_LEVEL");
 		op.xpToLvl = Row(c, "XP", "LBL_XP");
 		op.fcodeLbl = Row(c, "FCode", "LBL_FCODE");
 		op.buildLbl = Row(c, "Build", "LBL_BUILD");
-		Btn(c, "LeaderboardsButton", "BTNLBL_LEADERBOARDS");
-		Btn(c, "MoreGamesButton", "BTNLBL_MOREGAMES");
-		Btn(c, "ResetButton", "BTNLBL_RESET");
-		Txt(Btn(c, "FacebookButton").transform, "Label").gameObject.AddComponent<FBButtonText>();
-		Btn(c, "BackButton", "BTNLBL_BACK");
+		Btn(c, "LeaderboardsButton", "BTNLBL_LEADERBOARDS", op.GameCenterPressed);
+		Btn(c, "MoreGamesButton", "BTNLBL_MOREGAMES", op.MoreGamesPressed);
+		Btn(c, "ResetButton", "BTNLBL_RESET", op.ResetGame);
+		Txt(Btn(c, "FacebookButton", null, op.AuthenticateFB).transform, "Label").gameObject.AddComponent<FBButtonText>();
+		Btn(c, "BackButton", "BTNLBL_BACK", nav.PopScene);
 	}
 
 	static void Customize()
 	{
 		var c = Canvas();
 		var cs = c.gameObject.AddComponent<CustomizeScreen>();
-		c.gameObject.AddComponent<AppNavigation>();
+		var nav = c.gameObject.AddComponent<AppNavigation>();
 		c.gameObject.AddComponent<HardwareBackButtonListener>();
 		Txt(c, "Title", "LBL_CUSTOMIZE");
 		var cook = Ui(c, "Cook");
 		Look<Female>(cook, 0.05f, 0.3f, 0.5f, 0.3f);
 		Look<Male>(cook, 0.05f, 0.3f, 0.5f, 0.3f);
 		Look<Truck>(Ui(c, "TruckPanel"), 0.5f, 0.3f, 1f, 0.3f);
-		cs.shareButton = Btn(c, "ShareButton", "BTNLBL_SHARE");
-		cs.playerButton = Btn(c, "PlayerButton", "LBL_COOK");
+		cs.shareButton = Btn(c, "ShareButton", "BTNLBL_SHARE", cs.ShareTapped);
+		cs.playerButton = Btn(c, "PlayerButton", "LBL_COOK", cs.CustomizePlayer);
 		cs.playerBadge = Badge(cs.playerButton.transform, "Badge");
-		cs.truckButton = Btn(c, "TruckButton", "LBL_TRUCK");
+		cs.truckButton = Btn(c, "TruckButton", "LBL_TRUCK", () => nav.PushScene("CustomizeTruck"));
 		cs.truckBadge = Badge(cs.truckButton.transform, "Badge");
-		Btn(c, "BackButton", "BTNLBL_BACK");
+		Btn(c, "BackButton", "BTNLBL_BACK", nav.PopScene);
 	}
 
 	// CustomizeFemale, CustomizeMale, CustomizeTruck: T is the screen's controller.
@@ -409,24 +413,28 @@ static class Scenes
 		var c = Canvas();
 		var cc = c.gameObject.AddComponent<CustomizationController>();
 		var screen = c.gameObject.AddComponent<T>();
-		c.gameObject.AddComponent<AppNavigation>();
+		var nav = c.gameObject.AddComponent<AppNavigation>();
 		c.gameObject.AddComponent<HardwareBackButtonListener>();
 		Txt(c, "Title", titleKey);
 		var preview = Ui(c, "Preview");
-		Text free = Txt(Btn(c, "FreeCashButton").transform, "Label", "LBL_FREECASH");
+		var freeBtn = Btn(c, "FreeCashButton");
+		Text free = Txt(freeBtn.transform, "Label", "LBL_FREECASH");
 		if (screen is CustomizeFemaleController fc) {
 			fc.prevFemale = Look<Female>(preview, 0.25f, 0.4f, 0.75f, 0.4f);
 			fc.freeButtonTxt = free;
-			Btn(c, "SwitchButton");
+			freeBtn.onClick.AddListener(fc.HandleFreeButton);
+			Btn(c, "SwitchButton", null, fc.SwitchToMale);
 		}
 		else if (screen is CustomizeMaleController mc) {
 			mc.prevMale = Look<Male>(preview, 0.25f, 0.4f, 0.75f, 0.4f);
 			mc.freeButtonTxt = free;
-			Btn(c, "SwitchButton");
+			freeBtn.onClick.AddListener(mc.FreeButton);
+			Btn(c, "SwitchButton", null, mc.SwitchToFemale);
 		}
 		else if (screen is CustomizeTruckController tc) {
 			tc.prevTruck = Look<Truck>(preview, 0.05f, 0.4f, 0.95f, 0.4f);
 			tc.freeButtonTxt = free;
+			freeBtn.onClick.AddListener(tc.FreeButton);
 		}
 		var catScroll = Ui(c, "CatScroll", 0, 0.25f, 1, 0.35f);
 		catScroll.gameObject.AddComponent<ScrollRect>();
@@ -439,15 +447,15 @@ static class Scenes
 		var itemBar = Ui(itemScroll, "ItemBar");
 		itemBar.gameObject.AddComponent<GridLayoutGroup>();
 		cc.itemBar = itemBar.gameObject.AddComponent<CustomItemBar>();
-		Btn(c, "BackButton", "BTNLBL_BACK");
+		Btn(c, "BackButton", "BTNLBL_BACK", nav.PopScene);
 	}
 
 	static void Test1()
 	{
 		var c = Canvas();
-		c.gameObject.AddComponent<Scene1Controller>();
+		var s1 = c.gameObject.AddComponent<Scene1Controller>();
 		c.gameObject.AddComponent<PrefabSceneTest>();
-		Btn(c, "Scene2Button");
+		Btn(c, "Scene2Button", null, s1.jumpToScene2);
 		Btn(c, "ClickButton").gameObject.AddComponent<ButtonClicker>();
 		Txt(c, "Upper", "upper-cased at start").gameObject.AddComponent<ToUppercase>();
 		Img(c, "Streaming", Spr("logo", 64, 64)).gameObject.AddComponent<UseStreamingAsset>();
@@ -472,10 +480,10 @@ static class Scenes
 		d.panel = panel.gameObject;
 		d.titleLabel = Txt(panel, "Title");
 		d.bodyLabel = Txt(panel, "Body");
-		var left = Btn(panel, "LeftButton");
+		var left = Btn(panel, "LeftButton", null, d.LeftButtonTapped);
 		d.leftButtonObj = Anchor((RectTransform)left.transform, 0.05f, 0.05f, 0.45f, 0.25f).gameObject;
 		d.leftButtonLabel = Txt(left.transform, "Label");
-		var right = Btn(panel, "RightButton");
+		var right = Btn(panel, "RightButton", null, d.RightButtonTapped);
 		d.rightButtonObj = Anchor((RectTransform)right.transform, 0.55f, 0.05f, 0.95f, 0.25f).gameObject;
 		d.rightButtonLabel = Txt(right.transform, "Label");
 		d.sprite = Img(panel, "Sprite");
@@ -497,6 +505,7 @@ static class Scenes
 		var b = Btn(null, "CatButton");
 		b.image.sprite = Resources.Load<Sprite>("Sprites/category_unselected");
 		var cb = b.gameObject.AddComponent<CatButton>();
+		b.onClick.AddListener(cb.CatButtonTapped);
 		cb.icon = Img(b.transform, "Icon");
 		cb.nameLbl = Txt(b.transform, "Name");
 		return b.gameObject;
@@ -507,6 +516,7 @@ static class Scenes
 		var b = Btn(null, "ItemButton");
 		b.image.sprite = Resources.Load<Sprite>("Sprites/item_buy");
 		var ib = b.gameObject.AddComponent<ItemButton>();
+		b.onClick.AddListener(ib.ItemButtonTapped);
 		ib.icon = Img(b.transform, "Icon");
 		ib.nameLbl = Txt(b.transform, "Name");
 		ib.bux = Img(b.transform, "Bux");

@@ -44,6 +44,21 @@ public class NavigationTests
 	}
 
 	[Fact]
+	public void APlayerTapsOnlyTheShownButtonsByName()
+	{
+		string output = HostRun.Run("wait 3; look; tap PlayButton; tap StatsButton; wait 1; look; tap ZapButton; tap PlayButton; look; "
+			+ "tap PauseButton; tap PauseButton; tap LeftButton; wait 2; look", "--data", HostRun.NewDir());
+		string[] looks = HostRun.Looks(output);
+		Assert.Contains("Canvas/PlayButton  image -  [tap]", looks[0]);
+		Assert.Contains("error: no button StatsButton can be tapped", output);	// the fade covers the menu
+		Assert.Equal("Play", ScreenOf(looks[1]));
+		Assert.Contains("error: no button ZapButton can be tapped", output);	// the fail panel is hidden
+		Assert.Contains("Canvas/PauseButton  image -  [tap]", looks[2]);	// the order started
+		Assert.Contains("error: no button PauseButton can be tapped", output);	// under the pause dialog
+		Assert.Equal("MainMenu", ScreenOf(looks[3]));	// Quit
+	}
+
+	[Fact]
 	public async System.Threading.Tasks.Task TwoGiftsFromTheSyncServerShowOneAfterTheOther()
 	{
 		var server = new SyncServer();
