@@ -172,7 +172,7 @@ public class AppController
 	}
 
 	public static void triggleCloudDataChange() {
-		OnCloudDataChange();
+		if (OnCloudDataChange != null) { OnCloudDataChange(); }
 	}
 
 

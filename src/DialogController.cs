@@ -24,6 +24,7 @@ public class DialogController : MonoBehaviour {
 	
 	private Animator bgAnimator;
 	private Animator panelAnimator;
+	private bool dismissed = false;
 	
 	public Image sprite;
 
@@ -76,6 +77,8 @@ public class DialogController : MonoBehaviour {
 	}
 	
 	public void LeftButtonTapped() {
+		// A tap during the fade-out is ignored, so the choice is reported once.
+		if (dismissed) { return; }
 		// Dismiss starts first so the fade-out animations run while the callback works.
 		dismiss();
 		stub.InvokeSelection(0);
@@ -83,12 +86,14 @@ public class DialogController : MonoBehaviour {
 
 	
 	public void RightButtonTapped() {
+		if (dismissed) { return; }
 		dismiss();
 		stub.InvokeSelection(1);
 	}
 
 	void dismiss() {
 		Log.Out("DLG dismiss()");
+		dismissed = true;
 
 		bgAnimator.CrossFade("DialogBGFadeOut", 0);
 		panelAnimator.CrossFade("DlgPanelAway", 0);

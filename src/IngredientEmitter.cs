@@ -66,6 +66,9 @@ public class IngredientEmitter : MonoBehaviour {
 	public void SetOrder(Order order) {
 		Log.Out("SET ORDER, "+spawnable);
 		spawnable.Clear();
+		foreach (Ingredient ing in cloudIngredients) {
+			Destroy(ing.go);
+		}
 		cloudIngredients.Clear();
 		
 		// shortcut for the free play mode, unlock everything!

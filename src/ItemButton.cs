@@ -90,7 +90,7 @@ public class ItemButton : MonoBehaviour {
         if (isEquipped) {
             equipLbl.text = Language.Get("LBL_EQUIPPED").ToUpper();
         }
-        equipLbl.color = lockedBlack;
+        equipLbl.color = isEquipped ? lockedBlack : ownedGreen;
 
         Sprite bgSprite = Resources.Load<Sprite>("Sprites/item_" + (isEquipped ? "owned" : "buy"));
         Button button = GetComponent<Button>();

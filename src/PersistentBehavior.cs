@@ -87,16 +87,20 @@ public class PersistentBehavior : MonoBehaviour {
 			Debug.Log ("File length: " + fs.Length + " canRead: " + fs.CanRead);
 			if (fs.Length == 0 || fs.CanRead == false) {
 				Debug.Log ("File length zero... start new coroutine");
+				fs.Close ();
+				Destroy (texture);
 				CheckInstance ();
 				_instance.StartCoroutine (WaitForScreenshotFile());
 				yield break;
 			}
 			byte[] imageData = new byte[fs.Length];
 			fs.Read (imageData, 0, (int)fs.Length);
+			fs.Close ();
 			texture.LoadImage (imageData);
 			Debug.Log ("Texture height: " + texture.height + ", Screen height: " + Screen.height);
 			if (texture.height != Screen.height) {
 				Debug.Log ("Texture height mismatch... start new coroutine");
+				Destroy (texture);
 				CheckInstance ();
 				_instance.StartCoroutine (WaitForScreenshotFile());
 				yield break;
@@ -110,6 +114,7 @@ public class PersistentBehavior : MonoBehaviour {
 			}
 		} else {
 			Debug.Log ("File doesn't exist... start new coroutine");
+			Destroy (texture);
 			CheckInstance ();
 			_instance.StartCoroutine (WaitForScreenshotFile());
 		}
@@ -217,10 +222,10 @@ public class PersistentBehavior : MonoBehaviour {
 		WWW www = new WWW (pre + filePath);
 		www.threadPriority = UnityEngine.ThreadPriority.High;
 		yield return www;
-		// An error is only logged; the code still goes on to build a sprite from whatever texture
-		// came back.
+		// On an error nothing is shown or cached; the image keeps what it had.
 		if (!string.IsNullOrEmpty (www.error)) {
 			Debug.LogError (www.error);
+			yield break;
 		}
 
 		Texture2D newTex = www.textureNonReadable;

@@ -747,6 +747,8 @@ public class PlayController : MonoBehaviour {
     }
 
     private void DoZap() {
+        // The failed landing already added this order's seconds, so the timer starts again.
+        playSeconds = 0.0f;
         // Persists the zap deduction. playerData.burgerSize stays 1 here until the next completion
         // writes it.
         AppController.appInstance.SaveGame();

@@ -118,6 +118,18 @@ public class ComponentTests
 		Assert.Equal(0.1f, rt.anchorMin.y, 5);
 	}
 
+	[Fact]
+	public void AMissingStreamingPictureIsNeitherShownNorCached()
+	{
+		EngineHost.Reset();
+		EngineHost.DataPath = HostRun.NewDir();
+		var img = new GameObject("Picture").AddComponent<UnityEngine.UI.Image>();
+		PersistentBehavior.OverrideWithStreamingAssetSprite(img, "missing.png.bytes", true);
+		EngineHost.Frames(3);
+		PersistentBehavior.OverrideWithStreamingAssetSprite(img, "missing.png.bytes", true);
+		Assert.Null(img.overrideSprite);
+	}
+
 	// ---- WaitForScreenshotFile ----
 
 	static byte[] Png(int w, int h)
@@ -155,6 +167,7 @@ public class ComponentTests
 		var after = WaitWithFiles(null, new byte[0], Png(320, 1136), Png(330, 1136));
 		Assert.Equal(new[] { 0, 0, 1, 1 }, after.Select(g => g.Count));
 		Assert.Equal((320, 1136), (after[3][0].width, after[3][0].height));
+		using (new FileStream(Path.Combine(EngineHost.DataPath, "screenshot.png"), FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }	// no stream left open
 	}
 
 	[Fact]

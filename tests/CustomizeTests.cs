@@ -18,7 +18,7 @@ public class CustomizeTests
 	{
 		string dir = HostRun.NewDir();
 		string[] looks = Looks(HostRun.Run(Truck + "; tap CatButton.CatButtonTapped @Windows; tap CatButton.CatButtonTapped @Paint; " + Tap("chrome") + "; look; "
-			+ Tap("red") + "; look; tap DialogController.LeftButtonTapped; wait 1; look; " + Tap("red") + "; " + Buy + "; look; "
+			+ Tap("red") + "; look; tap DialogController.LeftButtonTapped; wait 1; look; " + Tap("red") + "; tap RightButton; " + Buy + "; look; "
 			+ Tap("navy") + "; look; " + Tap("red") + "; look; " + Tap("flames") + "; " + Buy + "; look; back; wait 2; back; wait 3; look", "--data", dir));
 		Assert.Contains("CatBar/Paint  image category_selected", looks[1]);
 		Assert.Contains("CatBar/Windows  image category_unselected", looks[1]);

@@ -67,6 +67,7 @@ public class PlatformTests
 			HostRun.Prefs("PLAYERDATA", "{\"playSeconds\":600,\"playerCents\":77700}"), "--services", services, "--player", "Alice");
 		Run("wait 4; resume; wait 2", dir, "--services", services, "--player", "Alice");
 		Assert.Contains("Bux  \"777.00\"", HostRun.LastLook(Run("wait 4; look", dir)));
+		AppController.triggleCloudDataChange();	// with no view listening it does nothing
 	}
 
 	[Fact]
