@@ -1,4 +1,4 @@
-// Issue 9: the test scenes, the small components and the public calls no screen makes.
+// The test scenes, the small components and the public calls no screen makes.
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;

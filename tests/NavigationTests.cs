@@ -1,4 +1,4 @@
-// Issue 3: screens behind the loading fade, the back key, the dialog queue and the Stats screen.
+// Screens behind the loading fade, the back key, the dialog queue and the Stats screen.
 using System;
 using System.Collections.Generic;
 using System.IO;

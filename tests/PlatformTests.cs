@@ -1,4 +1,4 @@
-// Issue 7: Google Play, Game Center, billing, rewarded video, analytics, Facebook.
+// Google Play, Game Center, billing, rewarded video, analytics, Facebook.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 8: NBSync, NBSyncItems and the sync server stand-in: the F-CODE, the Facebook id, gifts.
+// NBSync, NBSyncItems and the sync server stand-in: the F-CODE, the Facebook id, gifts.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
