@@ -41,7 +41,7 @@ public class AppController
 	{
 		Log.Out ("AppController init...");
 		Application.targetFrameRate = 60;
-		Time.fixedDeltaTime = 0.0055555557f;
+		Time.fixedDeltaTime = 1.0f / 180;
 
 		playerData = new PlayerData();
 
@@ -498,7 +498,7 @@ public class AppController
 	
 	public string PlayerBuxString ()
 	{
-		return (((double)playerData.playerCents / (double)100)).ToString("N2");
+		return ((double)playerData.playerCents / 100).ToString("N2");
 	}
 	
 	//Loading / Saving
@@ -694,7 +694,7 @@ public class AppController
 		
 		if(DateTime.UtcNow.Ticks > t) {
 			NavController.ShowDialog(string.Empty, Language.Get("TXT_REVIEWREQUEST"), Language.Get("BTNLBL_NO"), Language.Get("BTNLBL_YES"), 
-				new System.Action<int>(ReviewRequestResponse), null);
+				ReviewRequestResponse, null);
 			
 			PlayerPrefs.SetString("rr_time", long.MaxValue.ToString());
 		}

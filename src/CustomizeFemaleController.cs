@@ -36,7 +36,7 @@ public class CustomizeFemaleController : MonoBehaviour {
 			CustomCatInfo fCatInfo = femaleCats[i];
 			string iconPath = "none";
 			// An item id of "none" keeps the placeholder icon.
-			string equippedItem = Female.equipped[fCatInfo.catID] as string;
+			string equippedItem = Female.equipped[fCatInfo.catID];
 
 			if (equippedItem != "none") 
 			{

@@ -32,7 +32,7 @@ public class CustomizeMaleController : MonoBehaviour {
 			CustomCatInfo fCatInfo = maleCats[i];
 			string iconPath = "none";
 			// An item id of "none" keeps the placeholder icon.
-			string equippedItem = Male.equipped[fCatInfo.catID] as string;
+			string equippedItem = Male.equipped[fCatInfo.catID];
 			
 			if (equippedItem != "none") 
 			{

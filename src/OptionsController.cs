@@ -83,12 +83,11 @@ public class OptionsController : MonoBehaviour
 		buildLbl.text = AppUtil.VersionString();
 
 		//Level
-		PlayerData pd = AppController.appInstance.playerData;
-		curLvl.text += " " + pd.playerRank;
+		curLvl.text += " " + pData.playerRank;
 
 		// XP
-		long cXP = pd.totalCentsEarned;
-		int lvl = pd.playerRank;
+		long cXP = pData.totalCentsEarned;
+		int lvl = pData.playerRank;
 		int nLvl = lvl + 1;
 		// Progress is counted from the start of the current rank. Cents are shown divided by 100,
 		// so 12,345 cents shows as 123.

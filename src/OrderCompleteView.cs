@@ -20,7 +20,7 @@ public class OrderCompleteView : MonoBehaviour
 	{
 		// Caps the breakdown's best-fit font size to about 1/30 of screen width, e.g. 1080 px
 		// gives 36.
-		breakdownLbl.resizeTextMaxSize = (int) Mathf.Round((float) Screen.width / 30f);
+		breakdownLbl.resizeTextMaxSize = (int) Mathf.Round(Screen.width / 30f);
 	}
 
 	// Update is called once per frame

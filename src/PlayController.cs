@@ -245,8 +245,7 @@ public class PlayController : MonoBehaviour {
     /// (320, 568).
     /// </summary>
     private Vector2 ssp(Vector3 pos) {
-        Vector3 wspos = pos;
-        Vector3 screenPoint = Camera.main.WorldToScreenPoint(wspos);
+        Vector3 screenPoint = Camera.main.WorldToScreenPoint(pos);
         CanvasScaler cs = bgPanel.transform.parent.GetComponent<CanvasScaler>();
         float scaleW = cs.referenceResolution.x / Screen.width;
         float scaleH = cs.referenceResolution.y / Screen.height;
@@ -877,7 +876,7 @@ public class PlayController : MonoBehaviour {
             // E.g. size 4: fall speed +0.75 and emit interval 0.1 s shorter. The sky burger
             // instead uses a fixed +2.25 and 1/3 s shorter.
             emitter.fallSpeed = emitter.baseFallSpeed + (burgerSize - 1) * .25f;
-            emitter.emitRateSeconds = emitter.baseEmitRateSeconds - (burgerSize - 1) * 0.033333335f;
+            emitter.emitRateSeconds = emitter.baseEmitRateSeconds - (burgerSize - 1) * (1.0f/30);
         }
 
         resetTopHud();

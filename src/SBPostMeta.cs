@@ -12,7 +12,6 @@ public class SBPostMeta
 	/// </summary>
 	public static String metaPost()
 	{
-		String postSBinfo = String.Empty;
-        return postSBinfo;
+		return String.Empty;
 	}
 }

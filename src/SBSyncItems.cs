@@ -26,7 +26,7 @@ public class SBSyncItems : MonoBehaviour
 	{
 		NBSyncItems.Init();
 		// Subscribes before requesting so a reply raised during the request is still handled.
-		NBSyncItems.SignalSyncItemsRecieved += new Action<List<NBSyncItem>>(this.HandleSyncItems);
+		NBSyncItems.SignalSyncItemsRecieved += HandleSyncItems;
 		NBSyncItems.getSyncItems();
 	}
 
@@ -36,10 +36,7 @@ public class SBSyncItems : MonoBehaviour
 		{
 			NBSyncItem nBSyncItem = items[i];
 			// itemStr has the form "type:amount"; only items whose itemFrom is "1" are credited.
-			string[] array = nBSyncItem.itemStr.Split(new char[]
-			{
-				':'
-			});
+			string[] array = nBSyncItem.itemStr.Split(':');
 			if (array.Length > 1 && nBSyncItem.itemFrom == "1")
 			{
 				// Throws on a non-numeric amount, which skips the remaining items.

@@ -40,7 +40,7 @@ public class Truck : MonoBehaviour
 	{
 		// Paired with the removal in OnDestroy; without it the static event would keep calling a
 		// destroyed truck.
-		AppController.OnCloudDataChange += (AppController.CloudDataChangedHandler) UpdateLook;
+		AppController.OnCloudDataChange += UpdateLook;
 		this.containerRT = base.gameObject.GetComponent<RectTransform>();  // truck container
 		float pixWidth = this.containerRT.rect.width;
 		float canvasPixHeight = this.containerRT.parent.GetComponent<RectTransform>().rect.height;   // canvas height in pixels
@@ -307,8 +307,7 @@ public class Truck : MonoBehaviour
 	public static int UnlockedItemsForLevel(int newLevel)
 	{
 		int num = 0;
-		CustomCatInfo[] array = truckCats;
-		foreach (CustomCatInfo customCatInfo in array)
+		foreach (CustomCatInfo customCatInfo in truckCats)
 		{
 			foreach (CustomItemInfo customItemInfo in customCatInfo.items)
 			{
@@ -323,6 +322,6 @@ public class Truck : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		AppController.OnCloudDataChange -= (AppController.CloudDataChangedHandler) UpdateLook;
+		AppController.OnCloudDataChange -= UpdateLook;
 	}
 }
