@@ -202,34 +202,34 @@ public class AppController
 	{
 		Log.Out ("Reporting score " + score + " on leaderboard " + leaderboardID);
 
-		string str = string.Empty;
+		string playID = string.Empty;
 		switch (leaderboardID) {
 			case "com.cymetor.skyburger.rank":
-				str = "CggI3OHMolEQAhAL";
+				playID = "CggI3OHMolEQAhAL";
 				break;
 			case "com.cymetor.skyburger.highestorder":
-				str = string.Empty;
+				playID = string.Empty;
 				break;
 			case "com.cymetor.skyburger.wages":
-				str = "CggI3OHMolEQAhAM";
+				playID = "CggI3OHMolEQAhAM";
 				break;
 			case "com.cymetor.skyburger.worktime":
-				str = "CggI3OHMolEQAhAN";
+				playID = "CggI3OHMolEQAhAN";
 				break;
 			case "com.cymetor.skyburger.burgersserved":
-				str = "CggI3OHMolEQAhAO";
+				playID = "CggI3OHMolEQAhAO";
 				break;
 			case "com.cymetor.skyburger.bestburger":
-				str = "CggI3OHMolEQAhAP";
+				playID = "CggI3OHMolEQAhAP";
 				break;
 
 		}
 		if (leaderboardID == skyBoardID) {
-			str = skyBoardID;
+			playID = skyBoardID;
 			NBUtils.Log("SKYBURGER!!!!!!!!!!!");
 		}
 
-		SA_Singleton<GooglePlayManager>.Instance.SubmitScoreById(str, score);
+		SA_Singleton<GooglePlayManager>.Instance.SubmitScoreById(playID, score);
 	}
 
 	static void OnScoreSubmited (ISN_Result result)
@@ -269,38 +269,38 @@ public class AppController
 	public static void SubmitAchievement(string achID) {
 		Log.Out ("SubmitAchievement: " + achID);
 		
-		string str = string.Empty;
+		string playID = string.Empty;
 		
 		switch (achID) {
 			case "com.cymetor.skyburger.moneybags":
-				str = "CggI3OHMolEQAhAB";
+				playID = "CggI3OHMolEQAhAB";
 				break;
 			case "com.cymetor.skyburger.lunarlander":
-				str = "CggI3OHMolEQAhAC";
+				playID = "CggI3OHMolEQAhAC";
 				break;
 			case "com.cymetor.skyburger.speedstacker":
-				str = "CggI3OHMolEQAhAD";
+				playID = "CggI3OHMolEQAhAD";
 				break;
 			case "com.cymetor.skyburger.goldburger":
-				str = "CggI3OHMolEQAhAE";
+				playID = "CggI3OHMolEQAhAE";
 				break;
 			case "com.cymetor.skyburger.employeeofthemonth":
-				str = "CggI3OHMolEQAhAF";
+				playID = "CggI3OHMolEQAhAF";
 				break;
 			case "com.cymetor.skyburger.overtime":
-				str = "CggI3OHMolEQAhAG";
+				playID = "CggI3OHMolEQAhAG";
 				break;
 			case "com.cymetor.skyburger.customersatisfaction":
-				str = "CggI3OHMolEQAhAH";
+				playID = "CggI3OHMolEQAhAH";
 				break;
 			case "com.cymetor.skyburger.yearoftheburger":
-				str = "CggI3OHMolEQAhAI";
+				playID = "CggI3OHMolEQAhAI";
 				break;
 			case "com.cymetor.skyburger.burgerzen":
-				str = "CggI3OHMolEQAhAJ";
+				playID = "CggI3OHMolEQAhAJ";
 				break;	
 		}
-		SA_Singleton<GooglePlayManager>.Instance.UnlockAchievementById(str);
+		SA_Singleton<GooglePlayManager>.Instance.UnlockAchievementById(playID);
 	}
 
 	public void TryShowRestartVideo(Action onSuccess) {
@@ -622,9 +622,9 @@ public class AppController
 					if(splitNames.Length > i && splitNames[i] != string.Empty) {
 						string[] delim2 = new string[] { "::" };
 
-						string[] compX = splitNames[i].Split(delim2, StringSplitOptions.None);
-						if (compX.Length > 2) {
-							float score = float.Parse(compX[2]);
+						string[] fields = splitNames[i].Split(delim2, StringSplitOptions.None);
+						if (fields.Length > 2) {
+							float score = float.Parse(fields[2]);
 							NBUtils.Log ("Old Score " + score);
 							if (score > highScore ) {
 								highScore = (int)Math.Round(score,0);

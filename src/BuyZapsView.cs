@@ -29,11 +29,11 @@ public class BuyZapsView : MonoBehaviour {
 		// Labels keep their scene text until the store inventory has loaded; products with an
 		// unknown SKU match no case and leave every label untouched.
 		if (SA_Singleton<AndroidInAppPurchaseManager>.Instance.IsInventoryLoaded) {
-			foreach (GoogleProductTemplate tPRod in SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.Products) {
+			foreach (GoogleProductTemplate product in SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.Products) {
 				Text zapsPriceLbl = null;
 				Text zapsNameLbl = null;
 				string zapsStrVal = "0";
-				switch (tPRod.SKU) {
+				switch (product.SKU) {
 				case "com.cymetor.skyburger.zaps0":
 					zapsPriceLbl = zaps0Price;
 					zapsNameLbl = zaps0Name;
@@ -53,7 +53,7 @@ public class BuyZapsView : MonoBehaviour {
 				// Only the three known SKUs set a label, so extra products in the inventory are
 				// skipped.
 				if (zapsPriceLbl != null) {
-					zapsPriceLbl.text = tPRod.LocalizedPrice;
+					zapsPriceLbl.text = product.LocalizedPrice;
 				}
 
 				if (zapsNameLbl != null) {

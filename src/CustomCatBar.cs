@@ -23,19 +23,19 @@ public class CustomCatBar : MonoBehaviour {
 	void Start () {
 		// Cells are square and sized from the bar height: a height of 100 gives padding 10 and 80
 		// by 80 cells.
-		float barWidth = rectTrans.rect.height;
-		Log.Out ("cat bar height: "+barWidth);
-		padding = barWidth / 10f;
-		buttonSize = barWidth - (padding * 2);
+		float barHeight = rectTrans.rect.height;
+		Log.Out ("cat bar height: "+barHeight);
+		padding = barHeight / 10f;
+		buttonSize = barHeight - (padding * 2);
 		gridLayout.padding.left = (int)padding;
 		gridLayout.cellSize = new Vector2 (buttonSize, buttonSize);
 
 		// destroy pre-editor objects
-		CatButton[] itemButtons = gameObject.GetComponentsInChildren<CatButton> ();
-		Log.Out("Found "+itemButtons.Length+" existing cat buttons...");
+		CatButton[] catButtons = gameObject.GetComponentsInChildren<CatButton> ();
+		Log.Out("Found "+catButtons.Length+" existing cat buttons...");
 		// Buttons placed in the editor are removed so only categories added at runtime remain.
-		foreach (CatButton itemButton in itemButtons) {
-			Destroy(itemButton.gameObject);
+		foreach (CatButton catButton in catButtons) {
+			Destroy(catButton.gameObject);
 		}
 	}
 
@@ -66,12 +66,12 @@ public class CustomCatBar : MonoBehaviour {
 	/// Updates the icon of the selected category only, so a category must be selected first; "none"
 	/// loads the placeholder icon.
 	/// </summary>
-	public void SetEquipped(string obj, string itemId)
+	public void SetEquipped(string folder, string itemId)
 	{
 		string iconPath = "none";
 
 		if (itemId != "none") {
-			iconPath = obj + "/icons/" + this.SelectedCatId() + "-" + itemId;
+			iconPath = folder + "/icons/" + this.SelectedCatId() + "-" + itemId;
 			Log.Out("new equipped item icon path: "+iconPath);
 
 		}
@@ -127,14 +127,14 @@ public class CustomCatBar : MonoBehaviour {
 
 	void delayedResizeRect()
 	{
-		CatButton[] itemButtons = gameObject.GetComponentsInChildren<CatButton> ();
-		Log.Out ("cat btns.Length: " + itemButtons.Length);
+		CatButton[] catButtons = gameObject.GetComponentsInChildren<CatButton> ();
+		Log.Out ("cat btns.Length: " + catButtons.Length);
 
-		if (itemButtons.Length == 0) {
+		if (catButtons.Length == 0) {
 			this.rectTrans.anchorMax = new Vector2 (0, this.rectTrans.anchorMax.y);
 		} else {
-			RectTransform firstItem = itemButtons[0].gameObject.GetComponent<RectTransform>();
-			RectTransform lastItem = itemButtons[itemButtons.Length-1].gameObject.GetComponent<RectTransform>();
+			RectTransform firstItem = catButtons[0].gameObject.GetComponent<RectTransform>();
+			RectTransform lastItem = catButtons[catButtons.Length-1].gameObject.GetComponent<RectTransform>();
 			RectTransform contRect = gameObject.transform.parent.GetComponent<RectTransform>();
 			
 			float contPixWidth = contRect.rect.width;

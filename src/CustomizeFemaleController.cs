@@ -33,17 +33,17 @@ public class CustomizeFemaleController : MonoBehaviour {
 
 		for (int i = 0; i < femaleCats.Length; i++)
 		{
-			CustomCatInfo fCatInfo = femaleCats[i];
+			CustomCatInfo catInfo = femaleCats[i];
 			string iconPath = "none";
 			// An item id of "none" keeps the placeholder icon.
-			string equippedItem = Female.equipped[fCatInfo.catID];
+			string equippedItem = Female.equipped[catInfo.catID];
 
 			if (equippedItem != "none") 
 			{
-				iconPath = "female/icons/" + fCatInfo.catID + "-" + equippedItem;
+				iconPath = "female/icons/" + catInfo.catID + "-" + equippedItem;
 			}
 
-			customBase.categoryBar.AddCategory(fCatInfo, iconPath);
+			customBase.categoryBar.AddCategory(catInfo, iconPath);
 		}
 
 		customBase.categoryBar.resizeRect ();

@@ -29,17 +29,17 @@ public class CustomizeMaleController : MonoBehaviour {
 		Log.Out ("maleCats: " + maleCats.Length);
 		for (int i = 0; i < maleCats.Length; i++)
 		{
-			CustomCatInfo fCatInfo = maleCats[i];
+			CustomCatInfo catInfo = maleCats[i];
 			string iconPath = "none";
 			// An item id of "none" keeps the placeholder icon.
-			string equippedItem = Male.equipped[fCatInfo.catID];
+			string equippedItem = Male.equipped[catInfo.catID];
 			
 			if (equippedItem != "none") 
 			{
-				iconPath = "male/icons/" + fCatInfo.catID + "-" + equippedItem;
+				iconPath = "male/icons/" + catInfo.catID + "-" + equippedItem;
 			}
 
-			customBase.categoryBar.AddCategory(fCatInfo, iconPath);
+			customBase.categoryBar.AddCategory(catInfo, iconPath);
 		}
 
 		customBase.categoryBar.resizeRect ();

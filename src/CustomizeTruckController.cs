@@ -18,23 +18,23 @@ public class CustomizeTruckController: MonoBehaviour {
 		// Prepends the amount to whatever label text is set in the scene, so this runs once after
 		// localization has filled that text.
 		freeButtonTxt.text = AppController.FreeCashBuxAmt + " " + freeButtonTxt.text;
-		CustomizationController c = GetComponent<CustomizationController>();
-		c.OnCategorySelect = CatSelectListener;
-		c.OnItemSelect = ItemSelectListener;
-		c.categoryBar.cc = c;
+		CustomizationController customBase = GetComponent<CustomizationController>();
+		customBase.OnCategorySelect = CatSelectListener;
+		customBase.OnItemSelect = ItemSelectListener;
+		customBase.categoryBar.cc = customBase;
 		truckCats = Truck.TruckCats();
 		for (int i=0; i<truckCats.Length; i++) {
 			CustomCatInfo catInfo = truckCats[i];
-			string icon = "none"; 
+			string iconPath = "none"; 
 			// A category whose equipped item is "none" keeps the "none" icon instead of an asset
 			// path.
 			string equipped = Truck.equipped[catInfo.catID];
 			if (equipped != "none") {
-				icon = "truck/icons/" + catInfo.catID + "-" + equipped;
+				iconPath = "truck/icons/" + catInfo.catID + "-" + equipped;
 			}
-			c.categoryBar.AddCategory(catInfo, icon);
+			customBase.categoryBar.AddCategory(catInfo, iconPath);
 		}
-		c.categoryBar.resizeRect();
+		customBase.categoryBar.resizeRect();
 		
 		AppController.appInstance.SetCustomTruckBadgeCount(0);
 
@@ -51,9 +51,9 @@ public class CustomizeTruckController: MonoBehaviour {
 
 	public void CatSelectListener(CustomCatInfo catInfo) {
 		Log.Out("CatSelectLisener: " + catInfo.catID);
-		CustomizationController c = GetComponent<CustomizationController>();
+		CustomizationController customBase = GetComponent<CustomizationController>();
 		NBSoundManager.PlaySound("whoosh");
-		c.itemBar.Clear();
+		customBase.itemBar.Clear();
 		for (int i=0; i<catInfo.items.Length; i++) {
 			CustomItemInfo itemInfo = catInfo.items[i];
 			// Items with a cost of zero count as owned without being in the owned list.
@@ -64,10 +64,10 @@ public class CustomizeTruckController: MonoBehaviour {
 			if (owned) {
 				equipped = Truck.ItemEquipped(catInfo.catID, itemInfo.itemID);
 			}
-			c.itemBar.AddItem(itemInfo, catInfo.catID, owned, equipped);
+			customBase.itemBar.AddItem(itemInfo, catInfo.catID, owned, equipped);
 		}
 		
-		c.itemBar.resizeRect();
+		customBase.itemBar.resizeRect();
 	}
 	
 	public void ItemSelectListener(CustomItemInfo itemInfo) {
@@ -75,28 +75,28 @@ public class CustomizeTruckController: MonoBehaviour {
 		if (itemInfo.rank > AppController.appInstance.playerData.playerRank) {
 			return;
 		}
-		CustomizationController c = GetComponent<CustomizationController>();
-		string catKey = c.categoryBar.SelectedCatId();
+		CustomizationController customBase = GetComponent<CustomizationController>();
+		string catKey = customBase.categoryBar.SelectedCatId();
 		Log.Out("ItemSelectListener: " + itemInfo.itemID + ", cat: " + catKey);
 		if (itemInfo.bcost == 0 || Truck.ItemOwned(catKey, itemInfo.itemID)) {
 			NBSoundManager.PlaySound("whoosh");
 			Truck.EquipItem(catKey, itemInfo.itemID);
-			c.itemBar.SetEquipped(itemInfo.itemID);
-			c.categoryBar.SetEquipped("truck", itemInfo.itemID);
+			customBase.itemBar.SetEquipped(itemInfo.itemID);
+			customBase.categoryBar.SetEquipped("truck", itemInfo.itemID);
 			prevTruck.UpdateLook();
 			Truck.SaveEquipped();
 		} else {
 			// Kept so the dialog callback knows which item was offered; a second dialog before
 			// answering would replace it.
 			purchasingInfo = itemInfo;
-			string nm = Language.Get(itemInfo.nametag);
+			string itemName = Language.Get(itemInfo.nametag);
 			string bcostStr = itemInfo.bcost.ToString("N0");
-			string icon = "truck/icons/" + catKey + "-" + itemInfo.itemID;
-			NavController.ShowDialog(Language.Get("LBL_BUY") + " " + nm + " " + c.categoryBar.SelectedCatName() + " " + Language.Get("LBL_FOR") + " " + bcostStr + "?",
+			string previewPath = "truck/icons/" + catKey + "-" + itemInfo.itemID;
+			NavController.ShowDialog(Language.Get("LBL_BUY") + " " + itemName + " " + customBase.categoryBar.SelectedCatName() + " " + Language.Get("LBL_FOR") + " " + bcostStr + "?",
 			                         string.Empty, 
 			                    Language.Get("BTNLBL_CANCEL"), 
 			                     Language.Get("LBL_BUY"), 
-			                    handleItemPurchase, icon);
+			                    handleItemPurchase, previewPath);
 		}
 	}
 	
@@ -125,14 +125,14 @@ public class CustomizeTruckController: MonoBehaviour {
 		AppController.appInstance.playerData.playerCents -= purchasingInfo.bcost * 100;
 
 		
-		CustomizationController c = GetComponent<CustomizationController>();
-		string catKey = c.categoryBar.SelectedCatId();
+		CustomizationController customBase = GetComponent<CustomizationController>();
+		string catKey = customBase.categoryBar.SelectedCatId();
 		Log.Out("Item Purchased!: " + purchasingInfo.itemID + ", cat: " + catKey);
 		NBSoundManager.PlaySound("register");
 		Truck.AddItemOwned(catKey, purchasingInfo.itemID);
 		Truck.EquipItem(catKey, purchasingInfo.itemID);
-		c.itemBar.SetEquipped(purchasingInfo.itemID);
-		c.categoryBar.SetEquipped("truck", purchasingInfo.itemID);
+		customBase.itemBar.SetEquipped(purchasingInfo.itemID);
+		customBase.categoryBar.SetEquipped("truck", purchasingInfo.itemID);
 		prevTruck.UpdateLook();
 		Truck.SaveOwned();
 		Truck.SaveEquipped();

@@ -256,15 +256,15 @@ public class Female: MonoBehaviour {
 		if (femaleCats == null) {
 			return 0;
 		}
-		int num = 0;
+		int count = 0;
 		foreach (CustomCatInfo cat in femaleCats) {
 			foreach (CustomItemInfo info in cat.items) {
 				if (info.rank == newLevel) {
-					num ++;
+					count ++;
 				}
 			}
 		}
-		return num;
+		return count;
 	}
 
 	void OnDestroy () {

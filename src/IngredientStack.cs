@@ -300,10 +300,10 @@ public class IngredientStack : MonoBehaviour {
 		// both lines' counts.
 		for (int i = 0; i < bOrder.Count; i++) {
 			IngType iType = bOrder.IngTypeAtIndex(i);
-			int burgerSize = bOrder.IngCountAtIndex(i,oSize);
+			int needed = bOrder.IngCountAtIndex(i,oSize);
 			
 			// if it's not there, we are not complete
-			if (!counts.ContainsKey(iType) || counts[iType] < burgerSize) {
+			if (!counts.ContainsKey(iType) || counts[iType] < needed) {
 				return false;
 			}
 		}

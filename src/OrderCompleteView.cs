@@ -50,9 +50,9 @@ public class OrderCompleteView : MonoBehaviour
 					if (c > 0)
 						breakdown += "\n";
 				
-					int num = burger.CountForIng(type);
+					int count = burger.CountForIng(type);
 					string name = Ingredient.NameForType(type).ToUpper();
-					breakdown += num + " x " + name;
+					breakdown += count + " x " + name;
 				}
 
 				// c counts every key, buns included, so a newline is added before any non-bun
@@ -65,9 +65,9 @@ public class OrderCompleteView : MonoBehaviour
 			for (int i = 0; i < order.Count; i++)
 			{
 				IngType type = order.IngTypeAtIndex(i);
-				int num = order.IngCount(type, burgerSize);
+				int count = order.IngCount(type, burgerSize);
 				string name = Ingredient.NameForType(type).ToUpper();
-				breakdown += num + " x " + name;
+				breakdown += count + " x " + name;
 				if (i < order.Count - 1)
 					breakdown += "\n\n";
 			}

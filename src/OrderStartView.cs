@@ -95,11 +95,11 @@ public class OrderStartView : MonoBehaviour
 				Image ingImg = ings[i];
 				Text amtLbl = amts[i];
 			
-				int num = order.IngCountAtIndex(i, burgerSize);
+				int count = order.IngCountAtIndex(i, burgerSize);
 				Sprite ingSprite = Ingredient.SpriteCache["ing" + (int) type];
 				ingImg.overrideSprite = ingSprite;
 				ingImg.gameObject.SetActive(true);
-				amtLbl.text = "x " + num;
+				amtLbl.text = "x " + count;
 				amtLbl.gameObject.SetActive(true);
 			}
 

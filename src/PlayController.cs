@@ -244,7 +244,7 @@ public class PlayController : MonoBehaviour {
     /// axis scaled separately. E.g. screen (540, 960) on 1080x1920 with reference 640x1136 gives
     /// (320, 568).
     /// </summary>
-    private Vector2 ssp(Vector3 pos) {
+    private Vector2 WorldToReferencePoint(Vector3 pos) {
         Vector3 screenPoint = Camera.main.WorldToScreenPoint(pos);
         CanvasScaler cs = bgPanel.transform.parent.GetComponent<CanvasScaler>();
         float scaleW = cs.referenceResolution.x / Screen.width;

@@ -17,10 +17,10 @@ public class RXCircle
 
 	public bool CheckIntersectWithCircle(RXCircle circle)
 	{
-		Vector2 vector = circle.center - this.center;
+		Vector2 offset = circle.center - this.center;
 		// Squared distance against squared radius sum avoids a square root; touching counts (radii
 		// 1 and 2, centers 3 apart: 9 <= 9).
-		float num = (circle.radius + this.radius) * (circle.radius + this.radius);
-		return vector.sqrMagnitude <= num;
+		float reachSquared = (circle.radius + this.radius) * (circle.radius + this.radius);
+		return offset.sqrMagnitude <= reachSquared;
 	}
 }

@@ -34,26 +34,26 @@ public class SBSyncItems : MonoBehaviour
 	{
 		for (int i = 0; i < items.Count; i++)
 		{
-			NBSyncItem nBSyncItem = items[i];
+			NBSyncItem item = items[i];
 			// itemStr has the form "type:amount"; only items whose itemFrom is "1" are credited.
-			string[] array = nBSyncItem.itemStr.Split(':');
-			if (array.Length > 1 && nBSyncItem.itemFrom == "1")
+			string[] parts = item.itemStr.Split(':');
+			if (parts.Length > 1 && item.itemFrom == "1")
 			{
 				// Throws on a non-numeric amount, which skips the remaining items.
-				int num = int.Parse(array[1]);
-				string message = "VelreBex sent you " + num.ToString("n0") + " ";
-				if (array[0] == "z")
+				int amount = int.Parse(parts[1]);
+				string message = "VelreBex sent you " + amount.ToString("n0") + " ";
+				if (parts[0] == "z")
 				{
 					message += "Zaps";
-					AppController.appInstance.playerData.playerZaps += num;
+					AppController.appInstance.playerData.playerZaps += amount;
 					AppController.appInstance.SaveGame();
 				}
-				else if (array[0] == "c")
+				else if (parts[0] == "c")
 				{
 					message += " money";
 					// Amount arrives in whole money and is stored as cents, e.g. 5 becomes 500.
-					num *= 100;
-					AppController.appInstance.playerData.playerCents += num;
+					amount *= 100;
+					AppController.appInstance.playerData.playerCents += amount;
 					AppController.appInstance.SaveGame();
 				}
 				NavController.ShowDialog(string.Empty, message, "OK", "OK", null, null);

@@ -6,11 +6,11 @@ public class ToUppercase : MonoBehaviour
 {
 	private void Start()
 	{
-		Text component = base.gameObject.GetComponent<Text>();
-		if (component != null)
+		Text label = base.gameObject.GetComponent<Text>();
+		if (label != null)
 		{
 			// Converted once at Start; later text changes are not uppercased.
-			component.text = component.text.ToUpper();
+			label.text = label.text.ToUpper();
 		}
 	}
 

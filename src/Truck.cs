@@ -231,16 +231,16 @@ public class Truck : MonoBehaviour
 	/// </summary>
 	public static void AddItemOwned(string catKey, string itemId)
 	{
-		string[] ownedCats = ownedItems[catKey];
-		if (Array.IndexOf(ownedCats, itemId) > -1)
+		string[] items = ownedItems[catKey];
+		if (Array.IndexOf(items, itemId) > -1)
 		{
 			return;
 		}
 
-		string[] newCats = new string[ownedCats.Length + 1];
-		ownedCats.CopyTo(newCats, 0);
-		newCats[newCats.Length - 1] = itemId;
-		ownedItems[catKey] = newCats;
+		string[] newItems = new string[items.Length + 1];
+		items.CopyTo(newItems, 0);
+		newItems[newItems.Length - 1] = itemId;
+		ownedItems[catKey] = newItems;
 	}
 
 	public static bool ItemOwned(string catKey, string itemId)
@@ -252,12 +252,12 @@ public class Truck : MonoBehaviour
 		{
 			return false;
 		}
-		string[] ownedCats = ownedItems[catKey];
-		if (ownedCats != null)
+		string[] items = ownedItems[catKey];
+		if (items != null)
 		{
-			for (int i = 0; i < ownedCats.Length; i++)
+			for (int i = 0; i < items.Length; i++)
 			{
-				if (ownedCats[i] == itemId)
+				if (items[i] == itemId)
 				{
 					return true;
 				}
@@ -306,18 +306,18 @@ public class Truck : MonoBehaviour
 	/// </summary>
 	public static int UnlockedItemsForLevel(int newLevel)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (CustomCatInfo customCatInfo in truckCats)
 		{
 			foreach (CustomItemInfo customItemInfo in customCatInfo.items)
 			{
 				if (customItemInfo.rank == newLevel)
 				{
-					num++;
+					count++;
 				}
 			}
 		}
-		return num;
+		return count;
 	}
 
 	private void OnDestroy()
