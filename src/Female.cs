@@ -151,8 +151,8 @@ public class Female: MonoBehaviour {
 				img.gameObject.SetActive(false);
 			} else {
 				string path = "female/" + category + "-" + item + ".png.bytes";
-				// The layer is hidden before loading the sprite; the override call is passed true,
-				// presumably to reactivate it once loaded.
+				// The layer is hidden before loading the sprite; the loader shows it once the sprite
+				// is set, and true caches the sprite.
 				img.gameObject.SetActive(false);
 				PersistentBehavior.OverrideWithStreamingAssetSprite(img, path, true);
 				RectTransform rt = img.gameObject.GetComponent<RectTransform>();
